@@ -1,0 +1,9 @@
+namespace torrelio{
+	public class KeyValidatedEventArgs
+	{
+		public KeyValidatedEventArgs(){
+		}
+		
+		public string Message;
+	}
+}
