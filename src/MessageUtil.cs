@@ -102,7 +102,7 @@ namespace torrelio{
 		/// <param name="msgId">メッセージID</param>
 		/// <param name="msgParams">束縛するパラメータ</param>
 		/// <returns>ユーザが選択したメッセージ結果</returns>
-		public static DialogResult showMessage(string msgId,string[] msgParams){
+		public static DialogResult showMessage(string msgId,params string[] msgParams){
 			
 			string itm = getItem(msgId);
 		
