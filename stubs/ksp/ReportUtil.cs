@@ -28,7 +28,7 @@ namespace ksp
 				string line = "preview=" + args[0] + "\treport=" + args[1]
 					+ "\tparams=" + string.Join("|", args, 2, args.Length - 2)
 					+ "\tprinter=" + printerId + Environment.NewLine;
-				File.AppendAllText(Path.Combine(dir, "report.log"), line, Encoding.UTF8);
+				File.AppendAllText(Path.Combine(dir, "report.log"), line, new UTF8Encoding(false));
 				return true;
 			}
 			catch (Exception)

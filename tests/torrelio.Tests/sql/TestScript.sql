@@ -1,4 +1,4 @@
--- 繝�繧ｹ繝育畑繧ｹ繧ｯ繝ｪ繝励ヨ
+-- テスト用スクリプト
 [create]
 create table if not exists t_script_test (id integer primary key, name text)
 
