@@ -37,7 +37,7 @@ case "${1:-test}" in
 		start_db
 		start_x
 		dotnet build example/example.csproj
-		mono example/bin/Debug/net48/example.exe
+		cd example/bin/Debug/net48 && exec mono example.exe
 		;;
 	*)
 		echo "usage: bash run.sh [test|example]" >&2

@@ -2,8 +2,8 @@
 set client_encoding = 'SJIS';
 
 drop view if exists v_hanyo_all;
-drop table if exists m_hanyo, m_bumon, m_ope_kind, t_log;
-drop sequence if exists seq_session_id;
+drop table if exists m_hanyo, m_bumon, m_ope_kind, t_log, t_customer_item, m_customer;
+drop sequence if exists seq_session_id, seq_cust_id;
 
 -- 汎用コードマスタ（子コードは親コード p_han_cd の下の c_han_cd）
 create table m_hanyo (
@@ -49,3 +49,37 @@ insert into m_hanyo (han_kbn, p_han_cd, c_han_cd, han_nm, sort_key) values
 
 insert into m_bumon (bumon_cd, bumon_nm) values ('100', '営業部'), ('200', '総務部');
 insert into m_ope_kind (ope_kind, ope_kind_nm) values ('1', '登録'), ('2', '更新'), ('3', '削除');
+
+-- サンプルプログラム：顧客と明細（日付は yyyyMMdd の文字列）
+create sequence seq_cust_id start 1001;
+
+create table m_customer (
+	cust_id integer primary key,
+	cust_nm text not null,
+	cust_kana text,
+	credit_limit integer,
+	start_date text,
+	kbn text,
+	pref_cd text,
+	dm_flg text,
+	visit_date text,
+	upd_user text
+);
+
+create table t_customer_item (
+	cust_id integer not null references m_customer,
+	line_no integer not null,
+	item_cd text,
+	qty integer,
+	unit_price integer,
+	deliv_date text,
+	amount integer,
+	primary key (cust_id, line_no)
+);
+
+insert into m_customer (cust_id, cust_nm, cust_kana, credit_limit, start_date, kbn, pref_cd, dm_flg, visit_date, upd_user) values
+	(1, '東京商事', 'ﾄｳｷｮｳｼｮｳｼﾞ', 1000000, '20240401', '1', '13', '1', '20240510', 'example'),
+	(2, '大阪太郎', 'ｵｵｻｶﾀﾛｳ', 300000, '20240701', '2', '27', '0', '', 'example');
+insert into t_customer_item (cust_id, line_no, item_cd, qty, unit_price, deliv_date, amount) values
+	(1, 1, 'A01', 10, 120, '20240415', 1200),
+	(1, 2, 'B01', 5, 200, '20240420', 1000);
