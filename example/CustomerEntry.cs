@@ -10,7 +10,7 @@ namespace example
 	/// </summary>
 	public class CustomerEntry : BaseEntryForm
 	{
-		private CustomerEntryLogic logic;
+		internal CustomerEntryLogic logic;
 
 		internal BaseTextBox cust_id;
 		internal SearchButton btnCustSearch;

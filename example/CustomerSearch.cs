@@ -9,7 +9,7 @@ namespace example
 	/// </summary>
 	public class CustomerSearch : BaseSearchForm
 	{
-		private CustomerSearchLogic logic;
+		internal CustomerSearchLogic logic;
 
 		internal BaseTextBox cond_nm;
 		internal BaseTextBox cond_kbn;

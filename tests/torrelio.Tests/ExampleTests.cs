@@ -1,0 +1,107 @@
+using System.Collections;
+using System.Windows.Forms;
+using example;
+using Xunit;
+
+namespace torrelio.Tests
+{
+	public class ExampleTests
+	{
+		public ExampleTests()
+		{
+			TestSupport.Init();
+		}
+
+		private static string field(string sql)
+		{
+			ArrayList rows = TestSupport.Query(sql);
+			return rows.Count == 0 ? null : DbUtil.getDbString(((Hashtable)rows[0])["v"]);
+		}
+
+		[Fact]
+		public void entryFlowSavesFindsUpdatesAndDeletesACustomer()
+		{
+			CustomerEntry form = new CustomerEntry();
+			form.Show();
+			Application.DoEvents();
+			try
+			{
+				Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
+				form.cust_nm.Value = "試験商店";
+				form.kbn.Value = "2";
+				form.pref_cd.Value = "27";
+				form.credit_limit.Value = "5000";
+				form.dm_flg.Checked = true;
+				Assert.True(form.logic.regist(false, false, true));
+				string id = field("select max(cust_id) as v from m_customer");
+				Assert.Equal("試験商店", field("select cust_nm as v from m_customer where cust_id = " + id));
+				Assert.Equal("1", field("select dm_flg as v from m_customer where cust_id = " + id));
+				Assert.Equal("", form.cust_nm.Value);
+
+				form.logic.modeRef();
+				form.cust_id.Value = id;
+				form.logic.search();
+				Assert.Equal(EntryInf.MODE.UPD, form.entryMode);
+				Assert.Equal("試験商店", form.cust_nm.Value);
+				Assert.Equal("27", form.pref_cd.Value);
+				Assert.Equal("個人", form.kbn_nm.Text);
+
+				form.cust_nm.Value = "試験商店（改）";
+				Assert.True(form.logic.regist(false, false, true));
+				Assert.Equal("試験商店（改）", field("select cust_nm as v from m_customer where cust_id = " + id));
+
+				Assert.True(form.logic.delete(false, false, true));
+				Assert.Null(field("select cust_nm as v from m_customer where cust_id = " + id));
+				Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+
+		[Fact]
+		public void searchingACustomerLoadsItsDetailRowsAndTotal()
+		{
+			CustomerEntry form = new CustomerEntry();
+			form.Show();
+			Application.DoEvents();
+			try
+			{
+				form.logic.modeRef();
+				form.cust_id.Value = "1";
+				form.logic.search();
+				Assert.Equal(2, form.grd_item.RowCount - (form.grd_item.AllowUserToAddRows ? 1 : 0));
+				Assert.Equal("りんご", form.grd_item.Rows[0].Cells["item_nm"].Value);
+				Assert.Equal("2200", form.total_amt.Value);
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+
+		[Fact]
+		public void searchScreenSearchesAndHandsTheSelectedKeyBack()
+		{
+			CustomerSearch form = new CustomerSearch();
+			form.Show();
+			Application.DoEvents();
+			try
+			{
+				form.cond_nm.Value = "大阪";
+				form.logic.search(false);
+				Assert.Equal(1, form.grd_list.RowCount);
+				form.grd_list.CurrentCell = form.grd_list.Rows[0].Cells["cust_nm"];
+				form.grd_list.Rows[0].Selected = true;
+				form.logic.select();
+				Assert.True(form.IsSelected);
+				Assert.Equal("2", form.SelectedValue);
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+	}
+}
