@@ -3943,7 +3943,12 @@ namespace torrelio
                     if (!rowInfo.IsNewRow)
                     {
                         // 変更がかかった行はフラグを立てる
-                        rowInfo.Cells[ChgFlgId].Value = 1;
+                        // Mono raises CellValueChanged for every new boxed 1 it is given, so a flag
+                        // already set is not written again.
+                        if (!1.Equals(rowInfo.Cells[ChgFlgId].Value))
+                        {
+                            rowInfo.Cells[ChgFlgId].Value = 1;
+                        }
 
                         if (!GlobalInf.manualchangemode)
                         {
