@@ -48,6 +48,12 @@ namespace torrelio
 
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
+            // Mono's base puts in the cell's own editing control unless the cell already holds
+            // the one the grid created from EditType.
+            if (System.Type.GetType("Mono.Runtime") != null)
+            {
+                typeof(DataGridViewTextBoxCell).GetField("editingControl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(this, DataGridView.EditingControl);
+            }
             base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
             // The editing control is shared by the grid and reused between cells, so the column's
             // limits are reapplied each time editing starts.

@@ -24,7 +24,11 @@ namespace torrelio
         /// </summary>
         public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
         {
-            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            // Mono's base would put in its own text box in place of the grid's masked editor.
+            if (Type.GetType("Mono.Runtime") == null)
+            {
+                base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            }
 
             //編集用コントロールを取得する
             BaseGridMaskedTextBoxEditingControl ctl =
