@@ -2462,6 +2462,9 @@ namespace torrelio
                     // eventLocked is set during Rows.Clear so that the validation triggered by
                     // clearing does nothing.
                     if (eventLocked) return;
+                    // Mono raises CellValidated from CommitEdit before it stores the typed value
+                    // and then overwrites what is written here, so on Mono this runs from CellEndEdit.
+                    if (Type.GetType("Mono.Runtime") != null && IsCurrentCellInEditMode) return;
 
                     dumpCellValue("BaseGrid_CellValidated1", e.RowIndex, e.ColumnIndex);
 
@@ -6199,6 +6202,10 @@ namespace torrelio
             this.CellEnter += new DataGridViewCellEventHandler(this.BaseGrid_CellEnter);
             this.CellFormatting += new DataGridViewCellFormattingEventHandler(this.BaseGrid_CellFormatting);
             this.CellValidated += new DataGridViewCellEventHandler(this.BaseGrid_CellValidated);
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                this.CellEndEdit += new DataGridViewCellEventHandler(this.BaseGrid_CellValidated);
+            }
             this.CellValidating += new DataGridViewCellValidatingEventHandler(this.BaseGrid_CellValidating);
             this.CellValueChanged += new DataGridViewCellEventHandler(this.BaseGrid_CellValueChanged);
             this.CurrentCellChanged += new EventHandler(this.BaseGrid_CurrentCellChanged);
