@@ -4193,9 +4193,7 @@ namespace torrelio
                 foreach (DataGridViewCell cell in SelectedCells)
                 {
                     DataGridViewRow rowInfo = Rows[cell.RowIndex];
-                    // Several selected cells on the same row add the same index twice, so
-                    // SortedList.Add throws.
-                    sRows.Add(rowInfo.Index, getKeysValue(rowInfo, getIds));
+                    sRows[rowInfo.Index] = getKeysValue(rowInfo, getIds);
                 }
             }
             return sRows;
@@ -4263,9 +4261,10 @@ namespace torrelio
         /// <summary>
         /// 行が選択された時に発生させるイベントを作成する
         /// </summary>
-        private void createSelectRowEvent()
+        private void createSelectRowEvent(int iRowNo)
         {
             SelectRowEventArgs argv = new SelectRowEventArgs();
+            argv.RowNo = iRowNo;
             OnSelectRow(argv);
         }
 
@@ -4302,7 +4301,7 @@ namespace torrelio
             }
 
             // 行選択イベント
-            createSelectRowEvent();
+            createSelectRowEvent(e.RowIndex);
 
 
             if (e.ColumnIndex < 0)
@@ -4397,12 +4396,12 @@ namespace torrelio
                     // 行選択イベント
                     if (SelectionMode == DataGridViewSelectionMode.FullRowSelect)
                     {
-                        createSelectRowEvent();
+                        createSelectRowEvent(CurrentCellAddress.Y);
                     }
                     // 編集モードではない場合
                     else if (ReadOnly)
                     {
-                        createSelectRowEvent();
+                        createSelectRowEvent(CurrentCellAddress.Y);
                     }
 
                 }
