@@ -2462,6 +2462,9 @@ namespace torrelio
                     // eventLocked is set during Rows.Clear so that the validation triggered by
                     // clearing does nothing.
                     if (eventLocked) return;
+                    // Mono raises CellValidated from CommitEdit before it stores the typed value
+                    // and then overwrites what is written here, so on Mono this runs from CellEndEdit.
+                    if (Type.GetType("Mono.Runtime") != null && IsCurrentCellInEditMode) return;
 
                     dumpCellValue("BaseGrid_CellValidated1", e.RowIndex, e.ColumnIndex);
 
@@ -3943,7 +3946,12 @@ namespace torrelio
                     if (!rowInfo.IsNewRow)
                     {
                         // 変更がかかった行はフラグを立てる
-                        rowInfo.Cells[ChgFlgId].Value = 1;
+                        // Mono raises CellValueChanged for every new boxed 1 it is given, so a flag
+                        // already set is not written again.
+                        if (!1.Equals(rowInfo.Cells[ChgFlgId].Value))
+                        {
+                            rowInfo.Cells[ChgFlgId].Value = 1;
+                        }
 
                         if (!GlobalInf.manualchangemode)
                         {
@@ -4185,9 +4193,7 @@ namespace torrelio
                 foreach (DataGridViewCell cell in SelectedCells)
                 {
                     DataGridViewRow rowInfo = Rows[cell.RowIndex];
-                    // Several selected cells on the same row add the same index twice, so
-                    // SortedList.Add throws.
-                    sRows.Add(rowInfo.Index, getKeysValue(rowInfo, getIds));
+                    sRows[rowInfo.Index] = getKeysValue(rowInfo, getIds);
                 }
             }
             return sRows;
@@ -4255,9 +4261,10 @@ namespace torrelio
         /// <summary>
         /// 行が選択された時に発生させるイベントを作成する
         /// </summary>
-        private void createSelectRowEvent()
+        private void createSelectRowEvent(int iRowNo)
         {
             SelectRowEventArgs argv = new SelectRowEventArgs();
+            argv.RowNo = iRowNo;
             OnSelectRow(argv);
         }
 
@@ -4294,7 +4301,7 @@ namespace torrelio
             }
 
             // 行選択イベント
-            createSelectRowEvent();
+            createSelectRowEvent(e.RowIndex);
 
 
             if (e.ColumnIndex < 0)
@@ -4389,12 +4396,12 @@ namespace torrelio
                     // 行選択イベント
                     if (SelectionMode == DataGridViewSelectionMode.FullRowSelect)
                     {
-                        createSelectRowEvent();
+                        createSelectRowEvent(CurrentCellAddress.Y);
                     }
                     // 編集モードではない場合
                     else if (ReadOnly)
                     {
-                        createSelectRowEvent();
+                        createSelectRowEvent(CurrentCellAddress.Y);
                     }
 
                 }
@@ -6194,6 +6201,10 @@ namespace torrelio
             this.CellEnter += new DataGridViewCellEventHandler(this.BaseGrid_CellEnter);
             this.CellFormatting += new DataGridViewCellFormattingEventHandler(this.BaseGrid_CellFormatting);
             this.CellValidated += new DataGridViewCellEventHandler(this.BaseGrid_CellValidated);
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                this.CellEndEdit += new DataGridViewCellEventHandler(this.BaseGrid_CellValidated);
+            }
             this.CellValidating += new DataGridViewCellValidatingEventHandler(this.BaseGrid_CellValidating);
             this.CellValueChanged += new DataGridViewCellEventHandler(this.BaseGrid_CellValueChanged);
             this.CurrentCellChanged += new EventHandler(this.BaseGrid_CurrentCellChanged);
