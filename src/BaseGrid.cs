@@ -2470,6 +2470,12 @@ namespace torrelio
 
                     if (checkNewRow(e.RowIndex))
                     {
+                        // Mono adds the row typed into only after CellEndEdit: run once more
+                        // after that (sender null marks the second run).
+                        if (Type.GetType("Mono.Runtime") != null && sender != null)
+                        {
+                            BeginInvoke(new DataGridViewCellEventHandler(BaseGrid_CellValidated), null, e);
+                        }
                         // New行のイベントは処理しない。
                         return;
                     }
