@@ -921,7 +921,7 @@ namespace torrelio
         public bool checkInput(bool needCodeCheck)
         {
             // タイプ別入力チェック実施
-            if ( !ControlUtil.checkInput(this.Text, this.TextKind, this.MaxLength, this.MinValue, this.MaxValue) )
+            if ( !ControlUtil.checkInput(this.Value, this.TextKind, this.MaxLength, this.MinValue, this.MaxValue) )
             {
                 return false;
             }
