@@ -309,6 +309,7 @@ namespace torrelio
             try
             {
                 CalendarForm frm = new CalendarForm();
+                frm.defaultValue = this.Text;
                 frm.ShowDialog();
                 if (frm.isSelected)
                 {
