@@ -97,10 +97,13 @@ namespace torrelio
 		{
 			try
 			{
-				// FindForm is cast to BaseForm. If the box is not on a BaseForm, or has no form
-				// yet, the exception is logged instead of the change event.
+				// A box that is not on any form yet is skipped; a form that is not a BaseForm
+				// makes the cast throw, and the error is logged.
 				BaseForm baseForm = (BaseForm)this.FindForm();
-				baseForm.checkEvent(this);
+				if (baseForm != null)
+				{
+					baseForm.checkEvent(this);
+				}
 			}
 			catch (Exception exp)
 			{
