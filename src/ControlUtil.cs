@@ -210,9 +210,8 @@ namespace torrelio
 
                 case TextKinds.TIME: // 時間型
 					{
-						// TIME expects four digits with no colon; "0930" gives "09:30". A value
-						// that already has a colon is split wrongly, because it is not stripped
-						// first.
+						// The colon is removed first, so "0930" and "09:30" both give "09:30".
+						nValue = nValue.Replace(":", "");
 						nValue = nValue.Substring(0, 2) + ":" + nValue.Substring(2, 2);
 					}
 					break;

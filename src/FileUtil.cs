@@ -78,7 +78,7 @@ namespace torrelio{
 			string exeDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 		
 			ProcessStartInfo psi = new ProcessStartInfo();
-			psi.FileName = exeDir + "\\" + execFilename;
+			psi.FileName = exeDir + Path.DirectorySeparatorChar + execFilename;
 			psi.Arguments = execArguments;
 			Process p = Process.Start(psi);
 
