@@ -3832,10 +3832,11 @@ namespace torrelio
             StreamWriter logFile = null;
             string output = "";
             string colStr = "";
+            int colCnt = 0;
             try
             {
                 // CSV files are written in Shift-JIS. Fields that contain a comma or a newline are
-                // quoted, but their inner quotes are not escaped.
+                // quoted, and their inner quotes are doubled.
                 logFile = new StreamWriter(writeFilename, false, Encoding.GetEncoding("shift-jis"));
                 // 見出し行
                 for (int i = 0; i < ColumnCount; i++)
@@ -3855,11 +3856,9 @@ namespace torrelio
                     // カンマを含む場合はダブルクォーテーションでくくる
                     if (colStr.IndexOf(",") >= 0 || colStr.IndexOf("\n") >= 0)
                     {
-                        colStr = "\"" + colStr + "\"";
+                        colStr = "\"" + colStr.Replace("\"", "\"\"") + "\"";
                     }
-                    // In showOnly mode the comma rule keys off the column index, so a hidden first
-                    // column leaves a leading comma.
-                    if (i > 0)
+                    if (colCnt++ > 0)
                     {
                         output += ",";
                     }
@@ -3871,6 +3870,7 @@ namespace torrelio
                 foreach (DataGridViewRow row in Rows)
                 {
                     output = "";
+                    colCnt = 0;
                     for (int i = 0; i < ColumnCount; i++)
                     {
                         if (showOnly)
@@ -3888,9 +3888,9 @@ namespace torrelio
                         // カンマを含む場合はダブルクォーテーションでくくる
                         if (colStr.IndexOf(",") >= 0 || colStr.IndexOf("\n") >= 0)
                         {
-                            colStr = "\"" + colStr + "\"";
+                            colStr = "\"" + colStr.Replace("\"", "\"\"") + "\"";
                         }
-                        if (i > 0)
+                        if (colCnt++ > 0)
                         {
                             output += ",";
                         }

@@ -1110,12 +1110,11 @@ namespace torrelio
                         {
                             line += ",";
                         }
-                        // Quoting only wraps each value in double quotes. Commas or quotes inside
-                        // a value are not escaped.
+                        // Quoting wraps each value in double quotes and doubles the quotes inside it.
                         if (isEscape)
                         {
                             string dStr = '"'.ToString();
-                            line += dStr + DbUtil.getDbStringNoTrim(rec[colId]) + dStr;
+                            line += dStr + DbUtil.getDbStringNoTrim(rec[colId]).Replace(dStr, dStr + dStr) + dStr;
                         }
                         else
                         {
