@@ -21,8 +21,10 @@ start_db() {
 
 start_x() {
 	if [ -z "${DISPLAY:-}" ]; then
-		Xvfb :99 -screen 0 1280x1024x24 >/dev/null 2>&1 &
-		export DISPLAY=:99
+		local n=99
+		while [ -e "/tmp/.X$n-lock" ]; do n=$((n + 1)); done
+		Xvfb ":$n" -screen 0 1280x1024x24 >/dev/null 2>&1 &
+		export DISPLAY=":$n"
 		sleep 2
 	fi
 }
