@@ -44,36 +44,6 @@ namespace torrelio.Tests
 			return TestSupport.WithMessageBoxes(() => { target.Focus(); Application.DoEvents(); });
 		}
 
-		/// <summary>Runs action while a timer hands the first new visible form of type T to drive.</summary>
-		private static void onDialog<T>(Action action, Action<T> drive) where T : Form
-		{
-			ArrayList before = new ArrayList(Application.OpenForms);
-			Timer timer = new Timer();
-			timer.Interval = 100;
-			timer.Tick += delegate
-			{
-				foreach (Form f in Application.OpenForms)
-				{
-					if (f is T && f.Visible && !before.Contains(f))
-					{
-						timer.Stop();
-						drive((T)f);
-						return;
-					}
-				}
-			};
-			timer.Start();
-			try
-			{
-				action();
-			}
-			finally
-			{
-				timer.Stop();
-				timer.Dispose();
-			}
-		}
-
 		/// <summary>A key as the control would get it (SendKeys is dropped without a window manager).</summary>
 		private static void key(Control c, Keys k)
 		{
@@ -175,7 +145,7 @@ namespace torrelio.Tests
 				Assert.Equal(new[] { "大阪府", "", "" }, new[] { prefNm.Text, city.Text, cityNm.Text });
 
 				ArrayList listed = null;
-				onDialog<CodeListForm>(() => key(city, Keys.Down), f =>
+				TestSupport.WithDialogs<CodeListForm>(() => key(city, Keys.Down), f =>
 				{
 					listed = new ArrayList(f.lstCode.Items);
 					key(f.lstCode, Keys.Return);
@@ -185,7 +155,7 @@ namespace torrelio.Tests
 				focus(item);
 				Assert.Equal("大阪市", cityNm.Text);
 
-				onDialog<CodeListForm>(() => btn.PerformClick(), f =>
+				TestSupport.WithDialogs<CodeListForm>(() => btn.PerformClick(), f =>
 				{
 					listed = new ArrayList(f.lstCode.Items);
 					f.lstCode.SelectedIndex = 1;
@@ -263,13 +233,13 @@ namespace torrelio.Tests
 				Assert.Empty(focus(other));
 				Assert.Equal("20240305", form.getObjectString("date"));
 
-				onDialog<CalendarForm>(() => button.PerformClick(), f => pick(f, new DateTime(2024, 4, 10)));
+				TestSupport.WithDialogs<CalendarForm>(() => button.PerformClick(), f => pick(f, new DateTime(2024, 4, 10)));
 				Assert.Equal(new DateTime(2024, 3, 5), shown);
 				Assert.Equal("20240410", date.getString());
 
 				text.Value = "20240601";
 				focus(text);
-				onDialog<CalendarForm>(() => key(text, Keys.Down), f => pick(f, new DateTime(2024, 6, 12)));
+				TestSupport.WithDialogs<CalendarForm>(() => key(text, Keys.Down), f => pick(f, new DateTime(2024, 6, 12)));
 				Assert.Equal(new DateTime(2024, 6, 1), shown);
 				Assert.Equal("20240612", text.Text);
 			}
@@ -360,7 +330,7 @@ namespace torrelio.Tests
 			};
 			try
 			{
-				onDialog<PickForm>(() => button.PerformClick(), f =>
+				TestSupport.WithDialogs<PickForm>(() => button.PerformClick(), f =>
 				{
 					f.IsSelected = true;
 					f.SelectedValue = "A02";
@@ -368,7 +338,7 @@ namespace torrelio.Tests
 				});
 				Assert.Equal(new[] { "S_ITEM", "A02", "みかん" }, new[] { logic.procId, item.Text, itemNm.Text });
 
-				onDialog<PickForm>(() => key(item, Keys.Down), f =>
+				TestSupport.WithDialogs<PickForm>(() => key(item, Keys.Down), f =>
 				{
 					f.IsSelected = true;
 					f.SelectedValue = "B01";
@@ -395,24 +365,7 @@ namespace torrelio.Tests
 			{
 				Assert.Equal(new object[] { "k2", "エラー2" }, new[] { form.grdList.Rows[1].Cells[0].Value, form.grdList.Rows[1].Cells[1].Value });
 
-				ArrayList seen = TestSupport.WithMessageBoxes(() => onDialog<Form>(() => form.btnOutput.PerformClick(), f =>
-				{
-					// Mono's save dialog: the file-name box and the Save button
-					foreach (Control c in f.Controls)
-					{
-						if (c.GetType() == typeof(ComboBox) && c.Text == "")
-						{
-							c.Text = file;
-						}
-					}
-					foreach (Control c in f.Controls)
-					{
-						if (c is Button && c.Text == "Save")
-						{
-							((Button)c).PerformClick();
-						}
-					}
-				}));
+				ArrayList seen = TestSupport.WithMessageBoxes(() => TestSupport.WithDialogs<Form>(() => form.btnOutput.PerformClick(), f => TestSupport.AnswerSaveDialog(f, file)));
 				Assert.Equal(new object[] { "torrelio サンプル [ROSVCOMN_15]|CSV出力が完了しました。" }, seen.ToArray());
 				Assert.Equal(new[] { "キー,エラー情報", "k1,e1", "k2,エラー2" },
 					System.IO.File.ReadAllLines(file, System.Text.Encoding.GetEncoding("shift_jis")));

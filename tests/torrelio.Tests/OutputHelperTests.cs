@@ -35,47 +35,6 @@ namespace torrelio.Tests
 			Application.DoEvents();
 		}
 
-		/// <summary>Answers the save dialog with a file name while action runs.</summary>
-		private static void withSaveDialog(string fileName, Action action)
-		{
-			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
-			timer.Interval = 100;
-			timer.Tick += delegate
-			{
-				foreach (Form f in Application.OpenForms)
-				{
-					if (f.GetType().Name != "DialogForm" || !f.Visible)
-					{
-						continue;
-					}
-					foreach (Control c in f.Controls)
-					{
-						if (c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList)
-						{
-							c.Text = fileName;
-						}
-					}
-					foreach (Control c in f.Controls)
-					{
-						if (c is Button && c.Text == "Save")
-						{
-							((Button)c).PerformClick();
-						}
-					}
-					return;
-				}
-			};
-			timer.Start();
-			try
-			{
-				action();
-			}
-			finally
-			{
-				timer.Dispose();
-			}
-		}
-
 		[Fact]
 		public void gridCsvGoesToTheFileChosenInTheSaveDialog()
 		{
@@ -95,12 +54,14 @@ namespace torrelio.Tests
 				grid.Rows.Add("K1", "A001", "山田");
 				grid.Rows.Add("K2", "A002", "a,\"b\"");
 				ArrayList boxes = null;
-				withSaveDialog(path.Replace(".csv", ""), () => boxes = TestSupport.WithMessageBoxes(() => grid.outputCsv()));
+				TestSupport.WithDialogs<Form>(() => boxes = TestSupport.WithMessageBoxes(() => grid.outputCsv()),
+					f => TestSupport.AnswerSaveDialog(f, path.Replace(".csv", "")));
 				Assert.Equal(new[] { "キー,コード,\"氏名,カナ\"", "K1,A001,山田", "K2,A002,\"a,\"\"b\"\"\"" },
 					File.ReadAllLines(path, Sjis));
 
 				File.Delete(path);
-				withSaveDialog(path, () => boxes.AddRange(TestSupport.WithMessageBoxes(() => grid.outputCsv(true))));
+				TestSupport.WithDialogs<Form>(() => boxes.AddRange(TestSupport.WithMessageBoxes(() => grid.outputCsv(true))),
+					f => TestSupport.AnswerSaveDialog(f, path));
 				Assert.Equal(new[] { "コード,\"氏名,カナ\"", "A001,山田", "A002,\"a,\"\"b\"\"\"" }, File.ReadAllLines(path, Sjis));
 				Assert.Equal(2, boxes.Count);
 				Assert.EndsWith("|CSVファイルを出力しました。", (string)boxes[1]);

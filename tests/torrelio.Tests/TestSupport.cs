@@ -39,37 +39,22 @@ namespace torrelio.Tests
 			new TestLogic().executeCommit(sql);
 		}
 
-		/// <summary>
-		/// Runs action while a timer answers every message box that opens: answer(title, text)
-		/// returns the button text to press ("OK", "Cancel", ...). Returns the boxes seen as
-		/// "title|text".
-		/// </summary>
-		public static ArrayList WithMessageBoxes(Action action, Func<string, string, string> answer = null)
+		/// <summary>Runs action while a timer hands each new visible form of type T, once, to drive.</summary>
+		public static void WithDialogs<T>(Action action, Action<T> drive) where T : Form
 		{
-			ArrayList seen = new ArrayList();
+			ArrayList handled = new ArrayList(Application.OpenForms);
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 100;
 			timer.Tick += delegate
 			{
 				foreach (Form f in Application.OpenForms)
 				{
-					if (f.GetType().Name != "MessageBoxForm" || !f.Visible)
+					if (f is T && f.Visible && !handled.Contains(f))
 					{
-						continue;
+						handled.Add(f);
+						drive((T)f);
+						return;
 					}
-					string text = findText(f);
-					seen.Add(f.Text + "|" + text);
-					string press = answer == null ? "OK" : answer(f.Text, text);
-					foreach (Control c in f.Controls)
-					{
-						if (c is Button && c.Text.Replace("&", "") == press)
-						{
-							((Button)c).PerformClick();
-							return;
-						}
-					}
-					f.Close();
-					return;
 				}
 			};
 			timer.Start();
@@ -82,7 +67,55 @@ namespace torrelio.Tests
 				timer.Stop();
 				timer.Dispose();
 			}
+		}
+
+		/// <summary>
+		/// Runs action while every message box that opens is answered: answer(title, text)
+		/// returns the button text to press ("OK", "Cancel", ...). Returns the boxes seen as
+		/// "title|text".
+		/// </summary>
+		public static ArrayList WithMessageBoxes(Action action, Func<string, string, string> answer = null)
+		{
+			ArrayList seen = new ArrayList();
+			WithDialogs<Form>(action, f =>
+			{
+				if (f.GetType().Name != "MessageBoxForm")
+				{
+					return;
+				}
+				string text = findText(f);
+				seen.Add(f.Text + "|" + text);
+				string press = answer == null ? "OK" : answer(f.Text, text);
+				foreach (Control c in f.Controls)
+				{
+					if (c is Button && c.Text.Replace("&", "") == press)
+					{
+						((Button)c).PerformClick();
+						return;
+					}
+				}
+				f.Close();
+			});
 			return seen;
+		}
+
+		/// <summary>Mono's save dialog: types the file name and presses Save.</summary>
+		public static void AnswerSaveDialog(Form f, string fileName)
+		{
+			foreach (Control c in f.Controls)
+			{
+				if (c is ComboBox && ((ComboBox)c).DropDownStyle != ComboBoxStyle.DropDownList)
+				{
+					c.Text = fileName;
+				}
+			}
+			foreach (Control c in f.Controls)
+			{
+				if (c is Button && c.Text == "Save")
+				{
+					((Button)c).PerformClick();
+				}
+			}
 		}
 
 		private static string findText(Form f)
