@@ -32,54 +32,54 @@ namespace torrelio.Tests
 		public void entryFlowSavesFindsUpdatesAndDeletesACustomer()
 		{
 			CustomerEntry form = new CustomerEntry();
-			ArrayList seen = TestSupport.WithMessageBoxes(() => {
-			form.Show();
-			Application.DoEvents();
 			try
 			{
-				Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
-				form.cust_nm.Value = "試験商店";
-				form.kbn.Value = "2";
-				form.pref_cd.Value = "27";
-				form.credit_limit.Value = "5000";
-				form.dm_flg.Checked = true;
-				type(form.grd_item, 0, "item_cd", "a02", "qty");
-				type(form.grd_item, 0, "qty", "3", "unit_price");
-				type(form.grd_item, 0, "unit_price", "150", "deliv_date");
-				type(form.grd_item, 0, "deliv_date", "20250105", "item_cd");
-				Assert.Equal("みかん", form.grd_item["item_nm", 0].Value);
-				Assert.Equal("450", form.grd_item.getCellString(form.grd_item["amount", 0].Value));
-				Assert.Equal("450", form.total_amt.Value);
-				Assert.True(form.logic.regist(false, false, true));
-				string id = field("select max(cust_id) as v from m_customer");
-				Assert.Equal("試験商店", field("select cust_nm as v from m_customer where cust_id = " + id));
-				Assert.Equal("1", field("select dm_flg as v from m_customer where cust_id = " + id));
-				Assert.Equal("A02,3,450,20250105", field("select concat_ws(',', item_cd, qty, amount, deliv_date) as v from t_customer_item where cust_id = " + id));
-				Assert.Equal("", form.cust_nm.Value);
+				Assert.Empty(TestSupport.WithMessageBoxes(() =>
+				{
+					form.Show();
+					Application.DoEvents();
+					Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
+					form.cust_nm.Value = "試験商店";
+					form.kbn.Value = "2";
+					form.pref_cd.Value = "27";
+					form.credit_limit.Value = "5000";
+					form.dm_flg.Checked = true;
+					type(form.grd_item, 0, "item_cd", "a02", "qty");
+					type(form.grd_item, 0, "qty", "3", "unit_price");
+					type(form.grd_item, 0, "unit_price", "150", "deliv_date");
+					type(form.grd_item, 0, "deliv_date", "20250105", "item_cd");
+					Assert.Equal("みかん", form.grd_item["item_nm", 0].Value);
+					Assert.Equal("450", form.grd_item.getCellString(form.grd_item["amount", 0].Value));
+					Assert.Equal("450", form.total_amt.Value);
+					Assert.True(form.logic.regist(false, false, true));
+					string id = field("select max(cust_id) as v from m_customer");
+					Assert.Equal("試験商店", field("select cust_nm as v from m_customer where cust_id = " + id));
+					Assert.Equal("1", field("select dm_flg as v from m_customer where cust_id = " + id));
+					Assert.Equal("A02,3,450,20250105", field("select concat_ws(',', item_cd, qty, amount, deliv_date) as v from t_customer_item where cust_id = " + id));
+					Assert.Equal("", form.cust_nm.Value);
 
-				form.logic.modeRef();
-				form.cust_id.Value = id;
-				form.logic.search();
-				Assert.Equal(EntryInf.MODE.UPD, form.entryMode);
-				Assert.Equal("試験商店", form.cust_nm.Value);
-				Assert.Equal("27", form.pref_cd.Value);
-				Assert.Equal("個人", form.kbn_nm.Text);
-				Assert.Equal("450", form.total_amt.Value);
+					form.logic.modeRef();
+					form.cust_id.Value = id;
+					form.logic.search();
+					Assert.Equal(EntryInf.MODE.UPD, form.entryMode);
+					Assert.Equal("試験商店", form.cust_nm.Value);
+					Assert.Equal("27", form.pref_cd.Value);
+					Assert.Equal("個人", form.kbn_nm.Text);
+					Assert.Equal("450", form.total_amt.Value);
 
-				form.cust_nm.Value = "試験商店（改）";
-				Assert.True(form.logic.regist(false, false, true));
-				Assert.Equal("試験商店（改）", field("select cust_nm as v from m_customer where cust_id = " + id));
+					form.cust_nm.Value = "試験商店（改）";
+					Assert.True(form.logic.regist(false, false, true));
+					Assert.Equal("試験商店（改）", field("select cust_nm as v from m_customer where cust_id = " + id));
 
-				Assert.True(form.logic.delete(false, false, true));
-				Assert.Null(field("select cust_nm as v from m_customer where cust_id = " + id));
-				Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
+					Assert.True(form.logic.delete(false, false, true));
+					Assert.Null(field("select cust_nm as v from m_customer where cust_id = " + id));
+					Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
+				}));
 			}
 			finally
 			{
 				form.Dispose();
 			}
-			});
-			Assert.Equal(new ArrayList(), seen);
 		}
 
 		[Fact]
