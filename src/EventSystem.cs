@@ -420,7 +420,7 @@ namespace torrelio{
 		
 			bool lockFlg = wValue.Equals(getString(myForm,chkId));
 			foreach(string item in items){
-				setReadOnly(myForm,item,lockFlg);
+				setReadOnly(myForm,item,!lockFlg);
 			}
 		}
 		#endregion
