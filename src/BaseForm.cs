@@ -1427,7 +1427,7 @@ namespace torrelio {
 					if (childObject.ParentCode != parentItem) continue;
 					// Goes through setObjectString so the child's own children are reset in turn.
 					setObjectString(childObject.Name, String.Empty);
-					childObject.bindName();
+					if (childObject.NameObject != null) childObject.bindName();
 				}else if (cItem is BaseComboBox) {
 					BaseComboBox childObject = (BaseComboBox)cItem;
 					if (childObject.ParentCode != parentItem) continue;
