@@ -65,10 +65,11 @@ namespace torrelio.Tests
 			BaseLabel cityName = new BaseLabel { Name = "lbl_city", IsDynamic = true };
 			BaseTextBox pref = new BaseTextBox { Name = "t8_pref", CodeKbn = "PREF" };
 			BaseTextBox city = new BaseTextBox { Name = "t8_city", CodeKbn = "CITY", ParentCode = pref, NameObject = cityName };
+			BaseTextBox town = new BaseTextBox { Name = "t8_town", ParentCode = pref };
 			new T8Form("T8Entry", T8Form.box("t8_id"), T8Form.box("t8_nm"), new BaseCheckBox { Name = "t8_flag" },
 				new BaseRadio { Name = "t8_kind1" }, new BaseRadio { Name = "t8_kind2" },
 				T8Form.box("t8_qty", "g1"), T8Form.box("t8_memo", "g1"), new BaseTextBox { Name = "t8_fixed", StaticMode = true },
-				pref, city, cityName).run(f =>
+				pref, city, cityName, town).run(f =>
 			{
 				Assert.Same(pref, f.getControl("t8_pref"));
 				Assert.Null(f.getControl("nosuch"));
@@ -84,9 +85,10 @@ namespace torrelio.Tests
 				// a child coded under its parent is reset when the parent changes
 				f.setObjectString("t8_pref", "13");
 				f.setObjectString("t8_city", "02");
+				f.setObjectString("t8_town", "銀座");
 				Assert.Equal("中央区", cityName.Text);
 				f.setObjectString("t8_pref", "27");
-				Assert.Equal("", f.getObjectString("t8_city"));
+				Assert.Equal("", f.getObjectString("t8_city") + f.getObjectString("t8_town"));
 				Assert.Equal("", cityName.Text);
 
 				foreach (string id in new[] { "t8_nm", "t8_qty", "t8_memo", "t8_fixed" })
@@ -104,11 +106,11 @@ namespace torrelio.Tests
 
 				f.lockGroup("g1", false);
 				f.showGroup("g1", false);
-				Assert.False(f.getObjectLocked("t8_qty") || f.getObjectVisible("t8_memo"));
-				Assert.True(f.getObjectLocked("t8_nm") && f.getObjectVisible("t8_nm"));
+				Assert.False(f.getControl("t8_qty").Enabled || f.getControl("t8_memo").Visible);
+				Assert.True(f.getControl("t8_nm").Enabled && f.getControl("t8_nm").Visible);
 				f.lockObject("t8_nm", false);
 				f.showObject("t8_id", false);
-				Assert.False(f.getObjectLocked("t8_nm") || f.getObjectVisible("t8_id"));
+				Assert.False(f.getControl("t8_nm").Enabled || f.getControl("t8_id").Visible);
 
 				f.setAllReadOnly(true, new ArrayList { "t8_id" });
 				Assert.True(((BaseTextBox)f.getControl("t8_memo")).ReadOnly);
@@ -339,6 +341,62 @@ namespace torrelio.Tests
 				f.type("c_lock", "9");
 				Assert.False(f.getControl("c_y").Enabled);
 				Assert.True(((BaseTextBox)f.getControl("c_x")).ReadOnly && ((BaseTextBox)f.getControl("c_z")).ReadOnly);
+			});
+		}
+
+		/// <summary>
+		/// Presses keys as the X server delivers them (xdotool) and handles them in a message loop
+		/// (DoEvents skips the dialog-key step that moves focus on Tab).
+		/// </summary>
+		static void press(string keys)
+		{
+			System.Diagnostics.Process p = System.Diagnostics.Process.Start("xdotool", "key --delay 20 " + keys);
+			ApplicationContext loop = new ApplicationContext();
+			Timer timer = new Timer { Interval = 100 };
+			int ticks = 0;
+			timer.Tick += delegate
+			{
+				if (p.HasExited && ++ticks == 2)
+				{
+					timer.Stop();
+					loop.ExitThread();
+				}
+			};
+			timer.Start();
+			Application.Run(loop);
+			timer.Dispose();
+			p.Dispose();
+		}
+
+		[Fact]
+		public void functionKeysClickTheirButtonsAndEnterMovesToTheNextField()
+		{
+			ArrayList clicked = new ArrayList(), expected = new ArrayList();
+			string keys = "";
+			ArrayList controls = new ArrayList { T8Form.box("t8_nm"), T8Form.box("t8_memo") };
+			for (int i = 1; i <= 12; i++)
+			{
+				keys += " F" + i + " shift+F" + i;
+				foreach (string name in new[] { "btnF", "btnSF" })
+				{
+					BaseButton b = new BaseButton { Name = name + i.ToString("00"), Text = name + i };
+					b.Click += (s, e) => clicked.Add(((Control)s).Name);
+					controls.Add(b);
+					expected.Add(b.Name);
+				}
+			}
+			new T8Form("T8Keys", (Control[])controls.ToArray(typeof(Control))).run(f =>
+			{
+				f.Activate();
+				f.getControl("t8_nm").Focus();
+				Application.DoEvents();
+				press(keys);
+				Assert.Equal(expected.ToArray(), clicked.ToArray());
+
+				f.getControl("t8_nm").Focus();
+				Application.DoEvents();
+				press("Return");
+				Assert.Same(f.getControl("t8_memo"), f.ActiveControl);
 			});
 		}
 	}
