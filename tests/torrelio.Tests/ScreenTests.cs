@@ -66,10 +66,11 @@ namespace torrelio.Tests
 			BaseTextBox pref = new BaseTextBox { Name = "t8_pref", CodeKbn = "PREF" };
 			BaseTextBox city = new BaseTextBox { Name = "t8_city", CodeKbn = "CITY", ParentCode = pref, NameObject = cityName };
 			BaseTextBox town = new BaseTextBox { Name = "t8_town", ParentCode = pref };
+			BaseComboBox wards = new BaseComboBox { Name = "t8_ward", CodeKbn = "CITY", ParentCode = pref };
 			new T8Form("T8Entry", T8Form.box("t8_id"), T8Form.box("t8_nm"), new BaseCheckBox { Name = "t8_flag" },
 				new BaseRadio { Name = "t8_kind1" }, new BaseRadio { Name = "t8_kind2" },
 				T8Form.box("t8_qty", "g1"), T8Form.box("t8_memo", "g1"), new BaseTextBox { Name = "t8_fixed", StaticMode = true },
-				pref, city, cityName, town).run(f =>
+				pref, city, cityName, town, wards).run(f =>
 			{
 				Assert.Same(pref, f.getControl("t8_pref"));
 				Assert.Null(f.getControl("nosuch"));
@@ -86,9 +87,12 @@ namespace torrelio.Tests
 				f.setObjectString("t8_pref", "13");
 				f.setObjectString("t8_city", "02");
 				f.setObjectString("t8_town", "銀座");
-				Assert.Equal("中央区", cityName.Text);
+				f.setObjectString("t8_ward", "01");
+				Assert.Equal("中央区|千代田区", cityName.Text + "|" + wards.Text);
 				f.setObjectString("t8_pref", "27");
-				Assert.Equal("", f.getObjectString("t8_city") + f.getObjectString("t8_town"));
+				Assert.Equal("", f.getObjectString("t8_city") + f.getObjectString("t8_town") + f.getObjectString("t8_ward"));
+				f.setObjectString("t8_ward", "01");
+				Assert.Equal("大阪市", wards.Text);
 				Assert.Equal("", cityName.Text);
 
 				foreach (string id in new[] { "t8_nm", "t8_qty", "t8_memo", "t8_fixed" })
@@ -100,8 +104,7 @@ namespace torrelio.Tests
 				Assert.Equal("x", f.getObjectString("t8_nm"));
 				f.setObjectString("t8_flag", "1");
 				f.clearAll();
-				Assert.Equal("", f.getObjectString("t8_nm"));
-				Assert.Equal("0", f.getObjectString("t8_flag"));
+				Assert.Equal("|0", f.getObjectString("t8_nm") + f.getObjectString("t8_ward") + "|" + f.getObjectString("t8_flag"));
 				Assert.Equal("x", f.getObjectString("t8_fixed"));
 
 				f.lockGroup("g1", false);
