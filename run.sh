@@ -1,7 +1,7 @@
 #!/usr/bin/env bash
 # bash run.sh test     builds everything and runs all tests
 # bash run.sh example  builds everything and starts the example program on the current display
-# Starts PostgreSQL and Xvfb when they are not running and (re)loads example/sql/schema.sql.
+# Starts PostgreSQL and Xvfb (with a window manager) when they are not running and (re)loads example/sql/schema.sql.
 set -euo pipefail
 cd "$(dirname "$0")"
 export MONO_IOMAP=all
@@ -26,6 +26,10 @@ start_x() {
 		Xvfb ":$n" -screen 0 1280x1024x24 >/dev/null 2>&1 &
 		export DISPLAY=":$n"
 		sleep 2
+		# a window manager gives forms the keyboard focus (Enter moves on, F keys click);
+		# an empty key table keeps F11 for the forms
+		matchbox-window-manager -use_titlebar no -kbdconfig /dev/null >/dev/null 2>&1 &
+		sleep 1
 	fi
 }
 
