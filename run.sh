@@ -24,17 +24,21 @@ start_x() {
 		local n=99
 		while [ -e "/tmp/.X$n-lock" ]; do n=$((n + 1)); done
 		Xvfb ":$n" -screen 0 1280x1024x24 >/dev/null 2>&1 &
+		started="$!"
 		export DISPLAY=":$n"
 		sleep 2
 		# a window manager gives forms the keyboard focus (Enter moves on, F keys click);
 		# an empty key table keeps F11 for the forms
 		matchbox-window-manager -use_titlebar no -kbdconfig /dev/null >/dev/null 2>&1 &
+		started="$started $!"
 		sleep 1
 	fi
 }
 
 case "${1:-test}" in
 	test)
+		started=""
+		trap 'kill $started 2>/dev/null' EXIT
 		start_db
 		start_x
 		dotnet test tests/torrelio.Tests/torrelio.Tests.csproj
