@@ -76,7 +76,6 @@ namespace example
 			addControl(kbn_nm, "kbn_nm", 580, 10, 100);
 			kbn.NameObject = kbn_nm;
 			btnKbn = new CodeListButton();
-			btnKbn.CodeKbn = "KBN";
 			btnKbn.LinkObject = kbn;
 			addButton(btnKbn, "btnKbn", "...", 545, 10, 30);
 			pref_cd = new BaseComboBox();

@@ -634,7 +634,7 @@ namespace torrelio
 
             var param = "";
             param = addSqlParam(param, nowBatchNo.ToString());
-            param = addSqlParam(param, d);
+            param = addSqlParam(param, sqlString(d));
             executeFileCommit(PRG_ID, "logOutput", param);
         }
 

@@ -271,7 +271,7 @@ namespace torrelio
 				foreach (string item in sValue.Split(new char[]{';'}))
 				{
 					string[] pair = item.Split(new char[]{'='});
-					if ("Server".Equals(pair[0]))
+					if ("Server".Equals(pair[0]) || "Host".Equals(pair[0]))
 					{
 						server = pair[1];
 					}

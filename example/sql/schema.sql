@@ -73,7 +73,7 @@ create table t_customer_item (
 	qty integer,
 	unit_price integer,
 	deliv_date text,
-	amount integer,
+	amount bigint,
 	primary key (cust_id, line_no)
 );
 
