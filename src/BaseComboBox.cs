@@ -206,6 +206,9 @@ namespace torrelio
                     }
                     else
                     {
+                        // Mono moves a bound combo from -1 to index 0 on the first assignment;
+                        // the second one empties it.
+                        this.SelectedIndex = -1;
                         this.SelectedIndex = -1;
                     }
                     // The name control is refreshed after every assignment so it shows the text of

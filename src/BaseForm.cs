@@ -1600,6 +1600,10 @@ namespace torrelio {
 								}
 								// Enterキーによる操作であることを記憶しておく(BaseForm単位で処理が違うことがあるため)
 								textObject.EnterKeyFlg = true;
+							} else if (baseCtrl is ComboBox && Type.GetType("Mono.Runtime") != null) {
+								// Mono raises KeyDown twice for one key in a DropDown combo box;
+								// handling it here keeps the second one from sending a second TAB.
+								e.Handled = true;
 							}
 						}
 						// SendKeys goes to the focused control, so the TAB moves focus in normal

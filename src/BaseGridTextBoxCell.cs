@@ -66,6 +66,17 @@ namespace torrelio
             }
         }
 
+        public override object ParseFormattedValue(object formattedValue, DataGridViewCellStyle cellStyle, System.ComponentModel.TypeConverter formattedValueTypeConverter, System.ComponentModel.TypeConverter valueTypeConverter)
+        {
+            // Mono parses with the converter of the value the cell holds (a double once the grid
+            // has rounded it), so letters would throw; the cell's ValueType is used, as on .NET.
+            if (System.Type.GetType("Mono.Runtime") != null && valueTypeConverter == null)
+            {
+                valueTypeConverter = System.ComponentModel.TypeDescriptor.GetConverter(ValueType);
+            }
+            return base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
+        }
+
         public override System.Type EditType
         {
             get { return typeof(BaseGridTextBoxEditingControl); }
