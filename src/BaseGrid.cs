@@ -3878,6 +3878,8 @@ namespace torrelio
                 // データ行
                 foreach (DataGridViewRow row in Rows)
                 {
+                    // 削除（非表示）行と新規行は出力しない
+                    if (!row.Visible || row.IsNewRow) continue;
                     output = "";
                     colCnt = 0;
                     for (int i = 0; i < ColumnCount; i++)

@@ -196,8 +196,8 @@ namespace torrelio
 					{
 						// Slashes are removed first so that a value already formatted is not
 						// formatted twice: "20240305" and "2024/03/05" both give "2024/03/05".
-						nValue = nValue.Replace("/", "");
-						nValue = nValue.Substring(0, 4) + "/" + nValue.Substring(4, 2) + "/" + nValue.Substring(6, 2);
+						string sDate = nValue.Replace("/", "");
+						nValue = sDate.Substring(0, 4) + "/" + sDate.Substring(4, 2) + "/" + sDate.Substring(6, 2);
 					}
 					break;
 
@@ -211,8 +211,8 @@ namespace torrelio
                 case TextKinds.TIME: // 時間型
 					{
 						// The colon is removed first, so "0930" and "09:30" both give "09:30".
-						nValue = nValue.Replace(":", "");
-						nValue = nValue.Substring(0, 2) + ":" + nValue.Substring(2, 2);
+						string sTime = nValue.Replace(":", "");
+						nValue = sTime.Substring(0, 2) + ":" + sTime.Substring(2, 2);
 					}
 					break;
 
