@@ -115,6 +115,17 @@ namespace torrelio
             return false;
         }
 
+        /// <summary>
+        /// ロード処理は一度だけ行う（Mono は ShowDialog で再表示するたびに Load を発生させるため、
+        /// 保存画面の設定と検索条件・一覧をそのまま残す）
+        /// </summary>
+        protected override void OnLoad(System.EventArgs e)
+        {
+            if (loadedFlg) return;
+            base.OnLoad(e);
+            loadedFlg = true;
+        }
+
         #region Windows フォーム デザイナで生成されたコード 
 
         //Form は dispose をオーバーライドしてコンポーネント一覧を消去します。
