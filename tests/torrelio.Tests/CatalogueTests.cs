@@ -59,10 +59,10 @@ namespace torrelio.Tests
 		public void logOutputAppendsToTheLogFileAndTheLogTable()
 		{
 			Directory.CreateDirectory("log");
-			string marker = "ログ出力 " + System.Guid.NewGuid();
+			string marker = "ログ出力 O'Neil " + System.Guid.NewGuid();
 			new TestLogic().logOutput(marker);
 			Assert.Contains("," + marker + "\n", File.ReadAllText("log/torrelio.log", System.Text.Encoding.GetEncoding("shift_jis")));
-			Assert.Single(TestSupport.Query("select * from t_log where batch_no = 0 and detail = '" + marker + "'"));
+			Assert.Single(TestSupport.Query("select * from t_log where batch_no = 0 and detail = '" + marker.Replace("'", "''") + "'"));
 		}
 	}
 }

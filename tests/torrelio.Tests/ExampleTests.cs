@@ -34,38 +34,55 @@ namespace torrelio.Tests
 			CustomerEntry form = new CustomerEntry();
 			try
 			{
-				Assert.Empty(TestSupport.WithMessageBoxes(() =>
+				ArrayList boxes = TestSupport.WithMessageBoxes(() =>
 				{
 					form.Show();
 					Application.DoEvents();
 					Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
-					form.cust_nm.Value = "試験商店";
-					form.kbn.Value = "2";
+					TestSupport.WithDialogs<CodeListForm>(() => form.btnKbn.PerformClick(), f =>
+						typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+							.Invoke(f.lstCode, new object[] { new KeyEventArgs(Keys.Return) }));
+					form.cust_nm.Focus();
+					Application.DoEvents();
+					Assert.Equal(new[] { "1", "法人" }, new[] { form.kbn.Value, form.kbn_nm.Text });
+					form.cust_nm.Value = "O'Brien 商会";
+					form.kbn.Value = "9";
 					form.pref_cd.Value = "27";
 					form.credit_limit.Value = "5000";
 					form.dm_flg.Checked = true;
 					type(form.grd_item, 0, "item_cd", "a02", "qty");
-					type(form.grd_item, 0, "qty", "3", "unit_price");
-					type(form.grd_item, 0, "unit_price", "150", "deliv_date");
+					type(form.grd_item, 0, "qty", "99999", "unit_price");
+					type(form.grd_item, 0, "unit_price", "9999999", "deliv_date");
 					type(form.grd_item, 0, "deliv_date", "20250105", "item_cd");
 					Assert.Equal("みかん", form.grd_item["item_nm", 0].Value);
-					Assert.Equal("450", form.grd_item.getCellString(form.grd_item["amount", 0].Value));
-					Assert.Equal("450", form.total_amt.Value);
+					Assert.Equal("999989900001", form.grd_item.getCellString(form.grd_item["amount", 0].Value));
+					Assert.Equal("999989900001", form.total_amt.Value);
+					string count = field("select count(*) as v from m_customer");
+					Assert.False(form.logic.regist(false, false, true));
+					Assert.Equal(count, field("select count(*) as v from m_customer"));
+					form.kbn.Value = "2";
 					Assert.True(form.logic.regist(false, false, true));
 					string id = field("select max(cust_id) as v from m_customer");
-					Assert.Equal("試験商店", field("select cust_nm as v from m_customer where cust_id = " + id));
+					Assert.Equal("O'Brien 商会", field("select cust_nm as v from m_customer where cust_id = " + id));
 					Assert.Equal("1", field("select dm_flg as v from m_customer where cust_id = " + id));
-					Assert.Equal("A02,3,450,20250105", field("select concat_ws(',', item_cd, qty, amount, deliv_date) as v from t_customer_item where cust_id = " + id));
+					Assert.Equal("A02,99999,999989900001,20250105", field("select concat_ws(',', item_cd, qty, amount, deliv_date) as v from t_customer_item where cust_id = " + id));
 					Assert.Equal("", form.cust_nm.Value);
 
 					form.logic.modeRef();
-					form.cust_id.Value = id;
+					TestSupport.WithDialogs<CustomerSearch>(() => form.btnCustSearch.PerformClick(), s =>
+					{
+						s.cond_nm.Value = "O'Brien";
+						s.logic.search(false);
+						s.grd_list.CurrentCell = s.grd_list["cust_nm", 0];
+						s.logic.select();
+					});
+					Assert.Equal(id, form.cust_id.Value);
 					form.logic.search();
 					Assert.Equal(EntryInf.MODE.UPD, form.entryMode);
-					Assert.Equal("試験商店", form.cust_nm.Value);
+					Assert.Equal("O'Brien 商会", form.cust_nm.Value);
 					Assert.Equal("27", form.pref_cd.Value);
 					Assert.Equal("個人", form.kbn_nm.Text);
-					Assert.Equal("450", form.total_amt.Value);
+					Assert.Equal("999989900001", form.total_amt.Value);
 
 					form.cust_nm.Value = "試験商店（改）";
 					Assert.True(form.logic.regist(false, false, true));
@@ -74,7 +91,9 @@ namespace torrelio.Tests
 					Assert.True(form.logic.delete(false, false, true));
 					Assert.Null(field("select cust_nm as v from m_customer where cust_id = " + id));
 					Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
-				}));
+					Assert.Equal("", form.getObjectString("pref_cd"));
+				});
+				Assert.Equal(new object[] { "torrelio サンプル [HMSVCOMN_06]|区分の入力内容が正しくありません。" }, boxes.ToArray());
 			}
 			finally
 			{

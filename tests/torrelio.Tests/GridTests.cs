@@ -63,7 +63,7 @@ namespace torrelio.Tests
 		private Control type(int row, string colId, string text)
 		{
 			grid.CurrentCell = grid[colId, row];
-			Assert.True(grid.BeginEdit(true));
+			Assert.True(grid.IsCurrentCellInEditMode || grid.BeginEdit(true));
 			Control editor = grid.EditingControl;
 			editor.Text = text;
 			grid.CurrentCell = grid[colId == "g_no" ? "g_cd" : "g_no", row];
@@ -93,8 +93,11 @@ namespace torrelio.Tests
 				Assert.Equal("1", cell(0, "chg_flg"));
 				Assert.Equal("", cell(1, "chg_flg"));
 
-				type(1, "g_qty", "7");
+				type(1, "g_qty", "6.5");
 				Assert.Equal("9", form.total.Value);
+				Assert.Equal(9, grid.getTotal("g_qty"));
+				type(1, "g_qty", "abc");
+				type(1, "g_qty", "7");
 				Assert.Equal(9, grid.getTotal("g_qty"));
 
 				type(1, "g_price", "1234.567");
@@ -105,7 +108,7 @@ namespace torrelio.Tests
 				Assert.Equal("2024/03/15", cell(1, "g_date"));
 				Assert.Equal("20240315", grid.readCellString(1, "g_date"));
 			});
-			Assert.Empty(boxes);
+			Assert.Equal(new object[] { "|入力が正しくありません。" }, boxes.ToArray());
 		}
 
 		[Fact]

@@ -51,6 +51,7 @@ namespace torrelio.Tests
 				grid.Columns.Add("cd", "コード");
 				grid.Columns.Add("name", "氏名,カナ");
 				grid.Columns["key"].Visible = false;
+				grid.AllowUserToAddRows = true;
 				grid.Rows.Add("K1", "A001", "山田");
 				grid.Rows.Add("K2", "A002", "a,\"b\"");
 				ArrayList boxes = null;
@@ -60,9 +61,11 @@ namespace torrelio.Tests
 					File.ReadAllLines(path, Sjis));
 
 				File.Delete(path);
+				grid.CurrentCell = grid["cd", 0];
+				Assert.True(new TestLogic(form).deleteSelectedRow("grdList", false));
 				TestSupport.WithDialogs<Form>(() => boxes.AddRange(TestSupport.WithMessageBoxes(() => grid.outputCsv(true))),
 					f => TestSupport.AnswerSaveDialog(f, path));
-				Assert.Equal(new[] { "コード,\"氏名,カナ\"", "A001,山田", "A002,\"a,\"\"b\"\"\"" }, File.ReadAllLines(path, Sjis));
+				Assert.Equal(new[] { "コード,\"氏名,カナ\"", "A002,\"a,\"\"b\"\"\"" }, File.ReadAllLines(path, Sjis));
 				Assert.Equal(2, boxes.Count);
 				Assert.EndsWith("|CSVファイルを出力しました。", (string)boxes[1]);
 			}
@@ -218,6 +221,7 @@ namespace torrelio.Tests
 			Assert.Equal("$1,234,567", ControlUtil.getDispValue("1234567", K.NUMBER, 10, "$"));
 			Assert.Equal("1234567", ControlUtil.getOriginalValue("$1,234,567", K.NUMBER, "$"));
 			Assert.Equal("123", ControlUtil.getDispValue("123", K.ZIP_NO, 8, ""));
+			Assert.Equal(new[] { "2024/1/5", "9:3" }, new[] { ControlUtil.getDispValue("2024/1/5", K.DATE, 10, ""), ControlUtil.getDispValue("9:3", K.TIME, 5, "") });
 			Assert.True(ControlUtil.checkInput("", K.DATE, 10));
 			Assert.False(ControlUtil.checkInput("150", K.NUMBER, 5, 0, 100));
 			Assert.False(ControlUtil.checkInput("12a", K.NUMBER, 5));
@@ -302,7 +306,7 @@ namespace torrelio.Tests
 		public void savedSearchFormIsReusedUntilReset()
 		{
 			// Closes each search dialog as it opens, choosing the next value.
-			Queue choices = new Queue(new[] { "A", "B", "C" });
+			Queue choices = new Queue(new[] { "A", "B", "C", "1", "2", "1" });
 			ArrayList shown = new ArrayList();
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer();
 			timer.Interval = 100;
@@ -310,6 +314,14 @@ namespace torrelio.Tests
 			{
 				foreach (Form f in Application.OpenForms)
 				{
+					if (f is example.CustomerSearch && f.Visible && f.Modal)
+					{
+						// the example's screen: the row of the chosen customer (1 or 2) is picked
+						example.CustomerSearch cs = (example.CustomerSearch)f;
+						cs.grd_list.CurrentCell = cs.grd_list["cust_nm", int.Parse((string)choices.Dequeue()) - 1];
+						cs.logic.select();
+						return;
+					}
 					if (f is BaseSearchForm && f.Visible && f.Modal)
 					{
 						shown.Add(f);
@@ -333,6 +345,13 @@ namespace torrelio.Tests
 				Assert.True(first.IsDisposed);
 				Assert.Equal(new object[] { first, first, third }, shown.ToArray());
 				third.Dispose();
+
+				// a screen that sets itself up in Load (Mono raises Load on every show) is shown again as it was
+				example.CustomerSearch saved = new example.CustomerSearch { SaveMode = true };
+				Assert.Equal("1", SearchUtil.getSearchValue(saved, "p1"));
+				Assert.Equal("2", SearchUtil.getSearchValue(new example.CustomerSearch { SaveMode = true }, "p1"));
+				Assert.Equal("1", SearchUtil.getSearchValue(new example.CustomerSearch { SaveMode = true }, "p1"));
+				saved.Dispose();
 			}
 			finally
 			{

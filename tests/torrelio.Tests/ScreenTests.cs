@@ -137,6 +137,18 @@ namespace torrelio.Tests
 				Assert.Equal("品目登録【T8Entry】", f.Text);
 			});
 			new T8Form("T8Calc").run(f => Assert.Equal("原題【T8Calc】", f.Text));
+
+			// form.view.db (as a global_custom.conf sets it) puts the server and database of dbConnect first
+			System.Reflection.MethodInfo load = typeof(GlobalInf).GetMethod("loadConfigTbl", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+			load.Invoke(null, new object[] { new SortedList { { "form.view.db", "true" } } });
+			try
+			{
+				new T8Form("T8Calc").run(f => Assert.Equal("[localhost/torrelio]原題【T8Calc】", f.Text));
+			}
+			finally
+			{
+				load.Invoke(null, new object[] { new SortedList { { "form.view.db", "false" } } });
+			}
 		}
 
 		static T8Form entryForm(params Control[] more)
@@ -376,7 +388,7 @@ namespace torrelio.Tests
 		{
 			ArrayList clicked = new ArrayList(), expected = new ArrayList();
 			string keys = "";
-			ArrayList controls = new ArrayList { T8Form.box("t8_nm"), T8Form.box("t8_memo") };
+			ArrayList controls = new ArrayList { T8Form.box("t8_nm"), new BaseComboBox { Name = "t8_combo", CodeKbn = "PREF" }, T8Form.box("t8_memo") };
 			for (int i = 1; i <= 12; i++)
 			{
 				keys += " F" + i + " shift+F" + i;
@@ -398,7 +410,7 @@ namespace torrelio.Tests
 
 				f.getControl("t8_nm").Focus();
 				Application.DoEvents();
-				press("Return");
+				press("Return Return");
 				Assert.Same(f.getControl("t8_memo"), f.ActiveControl);
 			});
 		}
