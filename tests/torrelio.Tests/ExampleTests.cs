@@ -39,9 +39,7 @@ namespace torrelio.Tests
 					form.Show();
 					Application.DoEvents();
 					Assert.Equal(EntryInf.MODE.NEW, form.entryMode);
-					TestSupport.WithDialogs<CodeListForm>(() => form.btnKbn.PerformClick(), f =>
-						typeof(Control).GetMethod("OnKeyDown", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-							.Invoke(f.lstCode, new object[] { new KeyEventArgs(Keys.Return) }));
+					TestSupport.WithDialogs<CodeListForm>(() => form.btnKbn.PerformClick(), f => InputControlTests.key(f.lstCode, Keys.Return));
 					form.cust_nm.Focus();
 					Application.DoEvents();
 					Assert.Equal(new[] { "1", "法人" }, new[] { form.kbn.Value, form.kbn_nm.Text });

@@ -45,7 +45,7 @@ namespace torrelio.Tests
 		}
 
 		/// <summary>A key as the control would get it (SendKeys is dropped without a window manager).</summary>
-		private static void key(Control c, Keys k)
+		internal static void key(Control c, Keys k)
 		{
 			c.GetType().GetMethod("OnKeyDown", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { new KeyEventArgs(k) });
 		}
