@@ -203,8 +203,8 @@ namespace torrelio
 
                 case TextKinds.MONTH: // 月型
                     {
-                        nValue = nValue.Replace("/", "");
-                        nValue = nValue.Substring(0, 4) + "/" + nValue.Substring(4, 2);
+                        string sMonth = nValue.Replace("/", "");
+                        nValue = sMonth.Substring(0, 4) + "/" + sMonth.Substring(4, 2);
                     }
                     break;
 
@@ -218,20 +218,20 @@ namespace torrelio
 
 				case TextKinds.WAREKI: // 和暦型
 					{
-						nValue = nValue.Replace("/", "");
-						nValue = nValue.Replace(" ", "");
+						string sWareki = nValue.Replace("/", "");
+						sWareki = sWareki.Replace(" ", "");
 						// Layout is era digit, space, two-digit year, month and day: "4010305"
 						// gives "4 01/03/05".
-						nValue = nValue.Substring(0,1) + " " + nValue.Substring(1, 2) + "/" + nValue.Substring(3, 2) + "/" + nValue.Substring(5, 2);
+						nValue = sWareki.Substring(0,1) + " " + sWareki.Substring(1, 2) + "/" + sWareki.Substring(3, 2) + "/" + sWareki.Substring(5, 2);
 					}
 					break;
 
 				case TextKinds.WAREKI6: // 和暦型
 					{
-						nValue = nValue.Replace("/", "");
-						nValue = nValue.Replace(" ", "");
+						string sWareki6 = nValue.Replace("/", "");
+						sWareki6 = sWareki6.Replace(" ", "");
 						// The six-digit form has no era digit: "010305" gives "01/03/05".
-						nValue = nValue.Substring(0, 2) + "/" + nValue.Substring(2, 2) + "/" + nValue.Substring(4, 2);
+						nValue = sWareki6.Substring(0, 2) + "/" + sWareki6.Substring(2, 2) + "/" + sWareki6.Substring(4, 2);
 					}
 					break;
 

@@ -221,7 +221,8 @@ namespace torrelio.Tests
 			Assert.Equal("$1,234,567", ControlUtil.getDispValue("1234567", K.NUMBER, 10, "$"));
 			Assert.Equal("1234567", ControlUtil.getOriginalValue("$1,234,567", K.NUMBER, "$"));
 			Assert.Equal("123", ControlUtil.getDispValue("123", K.ZIP_NO, 8, ""));
-			Assert.Equal(new[] { "2024/1/5", "9:3" }, new[] { ControlUtil.getDispValue("2024/1/5", K.DATE, 10, ""), ControlUtil.getDispValue("9:3", K.TIME, 5, "") });
+			Assert.Equal(new[] { "2024/1/5", "9:3", "2024/3", "4 1/3/5", "1/3/5" }, new[] { ControlUtil.getDispValue("2024/1/5", K.DATE, 10, ""), ControlUtil.getDispValue("9:3", K.TIME, 5, ""),
+				ControlUtil.getDispValue("2024/3", K.MONTH, 7, ""), ControlUtil.getDispValue("4 1/3/5", K.WAREKI, 10, ""), ControlUtil.getDispValue("1/3/5", K.WAREKI6, 8, "") });
 			Assert.True(ControlUtil.checkInput("", K.DATE, 10));
 			Assert.False(ControlUtil.checkInput("150", K.NUMBER, 5, 0, 100));
 			Assert.False(ControlUtil.checkInput("12a", K.NUMBER, 5));
