@@ -26,15 +26,5 @@ namespace example
 		{
 			setFieldEnabled("btnF09", true);
 		}
-
-		/// <summary>
-		/// 検索条件はスクリプトの文字列リテラルに入るため、引用符をエスケープしてから渡す
-		/// </summary>
-		protected override bool prepareSearch()
-		{
-			setSessionLocalString("cond_nm", sqlString(getFieldString("cond_nm")));
-			setSessionLocalString("cond_kbn", sqlString(getFieldString("cond_kbn")));
-			return true;
-		}
 	}
 }

@@ -171,7 +171,10 @@ namespace torrelio
 				aryParam = vPstrParam.Split(new string[] { "\b" }, System.StringSplitOptions.None);
 
 				if(string.IsNullOrEmpty(vPstrID.Trim()))
+				{
 					blnReadData = true;
+					blnSectionFound = true;
+				}
 
 				//Shift－JIS指定で、ファイルを開きます。
 				objReader = new  System.IO.StreamReader(strPath ,System.Text.Encoding.GetEncoding("shift-jis"));
@@ -284,7 +287,7 @@ namespace torrelio
 					}
 				}
 
-				//バインド変数の置き換え（厳密なチェックは行わない）
+				//バインド変数の置き換え（厳密なチェックは行わない、シングルコートはエスケープする）
 				if (bindTbl != null)
 				{
 					//「名前順」にソートされているとは限らないので以下を追加
@@ -306,7 +309,7 @@ namespace torrelio
 
 					foreach (string aryKey in sortKeys.Values)
 					{
-						strLinecompare = strLinecompare.Replace(":" + aryKey, (string) (bindTbl[aryKey]));
+						strLinecompare = strLinecompare.Replace(":" + aryKey, DbUtil.sqlString(Convert.ToString(bindTbl[aryKey])));
 					}
 				}
 

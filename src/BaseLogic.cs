@@ -97,10 +97,17 @@ namespace torrelio
                 db = connectDb();
                 oldMode = true;
             }
-            ArrayList rtn = db.selectDb(sql);
-            if (oldMode)
+            ArrayList rtn;
+            try
             {
-                db.disconnect();
+                rtn = db.selectDb(sql);
+            }
+            finally
+            {
+                if (oldMode)
+                {
+                    db.disconnect();
+                }
             }
             return rtn;
         }
@@ -116,10 +123,17 @@ namespace torrelio
                 db = connectDb();
                 oldMode = true;
             }
-            ArrayList rtn = db.selectFile(programId, sectionId, param, bindTbl, colList);
-            if (oldMode)
+            ArrayList rtn;
+            try
             {
-                db.disconnect();
+                rtn = db.selectFile(programId, sectionId, param, bindTbl, colList);
+            }
+            finally
+            {
+                if (oldMode)
+                {
+                    db.disconnect();
+                }
             }
             return rtn;
         }
@@ -146,10 +160,16 @@ namespace torrelio
                 db = connectDb();
                 oldMode = true;
             }
-            db.selectFileSet(programId, sectionId, param, bindTbl, ds, srcTable);
-            if (oldMode)
+            try
             {
-                db.disconnect();
+                db.selectFileSet(programId, sectionId, param, bindTbl, ds, srcTable);
+            }
+            finally
+            {
+                if (oldMode)
+                {
+                    db.disconnect();
+                }
             }
         }
 
@@ -225,10 +245,17 @@ namespace torrelio
                 db = connectDb();
                 oldMode = true;
             }
-            bool ret = db.execute(sql, binParamMap);
-            if (oldMode)
+            bool ret;
+            try
             {
-                db.disconnect();
+                ret = db.execute(sql, binParamMap);
+            }
+            finally
+            {
+                if (oldMode)
+                {
+                    db.disconnect();
+                }
             }
             return ret;
         }
@@ -244,17 +271,23 @@ namespace torrelio
                 oldMode = true;
             }
             bool ret;
-            if (binParamMap != null)
+            try
             {
-                ret = db.executeFile(programId, sectionId, param, bindTbl, binParamMap);
+                if (binParamMap != null)
+                {
+                    ret = db.executeFile(programId, sectionId, param, bindTbl, binParamMap);
+                }
+                else
+                {
+                    ret = db.executeFile(programId, sectionId, param, bindTbl);
+                }
             }
-            else
+            finally
             {
-                ret = db.executeFile(programId, sectionId, param, bindTbl);
-            }
-            if (oldMode)
-            {
-                db.disconnect();
+                if (oldMode)
+                {
+                    db.disconnect();
+                }
             }
             return ret;
         }
@@ -552,7 +585,7 @@ namespace torrelio
             string fileName = dialog.FileName;
 
             //ファイルの拡張子が指定されていない場合は".csv"を補完する
-            if (fileName.IndexOf('.') < 0)
+            if (!Path.HasExtension(fileName))
             {
                 fileName += ".csv";
             }
@@ -569,11 +602,14 @@ namespace torrelio
                 for (int headerIndex = 0; headerIndex < grdList.ColumnCount; headerIndex++)
                 {
                     fieldText = "";
-                    // Fields are written as is with no quoting, so a comma inside a value splits
-                    // it into extra columns.
                     if (grdList.Columns[headerIndex].HeaderText != null)
                     {
                         fieldText = grdList.Columns[headerIndex].HeaderText;
+                    }
+                    // カンマ・ダブルクォーテーション・改行を含む場合はダブルクォーテーションでくくる
+                    if (fieldText.IndexOfAny(new char[] { ',', '"', '\n' }) >= 0)
+                    {
+                        fieldText = "\"" + fieldText.Replace("\"", "\"\"") + "\"";
                     }
                     if (headerIndex > 0)
                     {
@@ -593,6 +629,11 @@ namespace torrelio
                         if (dr.Cells[colIndex].Value != null)
                         {
                             fieldText = dr.Cells[colIndex].Value.ToString();
+                        }
+                        // カンマ・ダブルクォーテーション・改行を含む場合はダブルクォーテーションでくくる
+                        if (fieldText.IndexOfAny(new char[] { ',', '"', '\n' }) >= 0)
+                        {
+                            fieldText = "\"" + fieldText.Replace("\"", "\"\"") + "\"";
                         }
                         if (colIndex > 0)
                         {

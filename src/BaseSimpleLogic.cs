@@ -575,7 +575,7 @@ namespace torrelio
 		{
 			// The script file is chosen by the form's databaseProgramId plus sectionId. The form's
 			// local session map supplies the bind values.
-			return logic.executeFileCommit(this._thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap());
+			return logic.executeFileCommit(thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap());
 		}
 
 		/// <summary>
@@ -586,7 +586,7 @@ namespace torrelio
 		/// <param name="binParamMap">置き換えバインド変数</param>
 		public bool updateScriptCommit(BaseLogic logic, string sectionId, Hashtable binParamMap)
 		{
-			return logic.executeFileCommit(this._thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap(), binParamMap);
+			return logic.executeFileCommit(thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap(), binParamMap);
 		}
 
 		/// <summary>
@@ -597,7 +597,7 @@ namespace torrelio
 		{
 			// Unlike updateScriptCommit, this runs through this logic without committing, so the
 			// caller controls the transaction.
-			return executeFile(this._thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap());
+			return executeFile(thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap());
 		}
 
 		/// <summary>
@@ -762,7 +762,7 @@ namespace torrelio
 		/// <returns>取得情報</returns>
 		public ArrayList selectScriptList(BaseLogic logic, string sectionId)
 		{
-			return logic.selectFile(this._thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap());
+			return logic.selectFile(thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap());
 		}
 
 		/// <summary>
@@ -774,7 +774,7 @@ namespace torrelio
 		/// <param name="srcTable">テーブル名</param>
 		public void selectScriptSet(BaseLogic logic, string sectionId, DataSet ds, string srcTable)
 		{
-			logic.selectFileSet(_thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap(), ds, srcTable);
+			logic.selectFileSet(thisForm.databaseProgramId(), sectionId, "", thisForm.getSessionLocalMap(), ds, srcTable);
 		}
 
 		/// <summary>

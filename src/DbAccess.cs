@@ -32,6 +32,7 @@ namespace torrelio
 			}
 			catch (Exception e)
 			{
+				this.mclsConn = null;
 				logoutput(e.Message);
 				throw(new System.Exception(e.Message, e));
 			}
@@ -45,6 +46,7 @@ namespace torrelio
 			{
 				this.mclsConn.Close();
 				this.mclsConn = null;
+				this.mclsTran = null;
 				if (debugMode) 
 					logoutput("disconnect");
 				
@@ -126,6 +128,7 @@ namespace torrelio
                 public override   ArrayList   selectDb(string sql, ArrayList colList) 
 		{
 			NpgsqlCommand cmd = null;
+			NpgsqlDataReader dr = null;
 			try 
 			{
 				
@@ -143,7 +146,7 @@ namespace torrelio
 					cmd.CommandTimeout = this.mintTimeOut;
 				}
 
-				NpgsqlDataReader dr = cmd.ExecuteReader();
+				dr = cmd.ExecuteReader();
 
 				ArrayList arLis = new ArrayList();
 				bool fstROW = true;
@@ -151,7 +154,7 @@ namespace torrelio
 				{
 					Hashtable h = new Hashtable();
 					for (int i=0; i <= dr.FieldCount-1; i++){
-						h.Add(dr.GetName(i),dr.GetValue(i));
+						h[dr.GetName(i)] = dr.GetValue(i);
 						if (fstROW && colList != null)
 						{
 							colList.Add(dr.GetName(i));
@@ -177,6 +180,10 @@ namespace torrelio
 			}
 			finally 
 			{
+				if (dr != null)
+					dr.Close();
+				if (cmd != null)
+					cmd.Dispose();
 			}
 	
 		}
@@ -186,6 +193,7 @@ namespace torrelio
                 public override   void   selectDbSet(string sql, DataSet ds ,string srcTable) 
 		{
 			NpgsqlCommand cmd = null;
+			NpgsqlDataAdapter da = null;
 			try 
 			{
 
@@ -204,7 +212,7 @@ namespace torrelio
 				}
 	                        
 
-				NpgsqlDataAdapter da = new NpgsqlDataAdapter();
+				da = new NpgsqlDataAdapter();
 
 				da.SelectCommand = cmd;
 
@@ -225,6 +233,10 @@ namespace torrelio
 			}
 			finally 
 			{
+				if (da != null)
+					da.Dispose();
+				if (cmd != null)
+					cmd.Dispose();
 			}
 	
 		}
@@ -290,6 +302,8 @@ namespace torrelio
 			}
 			finally 
 			{
+				if (cmd != null)
+					cmd.Dispose();
 				cmd = null;
 			}
 		}

@@ -29,10 +29,11 @@ namespace torrelio{
 		public static ArrayList selectDb(string sql){
 			
 			DbAccess dbCon = connectDb();
-			ArrayList ret = dbCon.selectDb(sql);
-			dbCon.disconnect();
-			
-			return ret;
+			try{
+				return dbCon.selectDb(sql);
+			}finally{
+				dbCon.disconnect();
+			}
 		}
 		
 		/// <summary>
@@ -128,10 +129,11 @@ namespace torrelio{
 		public static bool updateDb(string sql){
 			
 			DbAccess dbCon = connectDb();
-			bool ret = dbCon.execute(sql);
-			dbCon.disconnect();
-			
-			return ret;
+			try{
+				return dbCon.execute(sql);
+			}finally{
+				dbCon.disconnect();
+			}
 
 		}
 	}

@@ -32,6 +32,7 @@ namespace torrelio
 			}
 			catch (Exception e)
 			{
+				mclsConn = null;
 				logoutput(e.Message);
 				throw(new System.Exception(e.Message, e));
 			}
@@ -45,6 +46,7 @@ namespace torrelio
 			{
 				mclsConn.Close();
 				mclsConn = null;
+				mclsTran = null;
 				if (debugMode) 
 					logoutput("disconnect");
 			} 
@@ -125,6 +127,7 @@ namespace torrelio
 		public   override ArrayList   selectDb(string sql, ArrayList colList) 
 		{
 			OleDbCommand cmd = null;
+			OleDbDataReader dr = null;
 			try 
 			{
 				
@@ -142,7 +145,7 @@ namespace torrelio
 					cmd.CommandTimeout = mintTimeOut;
 				}
 
-				OleDbDataReader dr = cmd.ExecuteReader();
+				dr = cmd.ExecuteReader();
 
 				ArrayList arLis = new ArrayList();
 				bool fstROW = true;
@@ -150,7 +153,7 @@ namespace torrelio
 				{
 					Hashtable h = new Hashtable();
 					for (int i=0; i <= dr.FieldCount-1; i++){
-						h.Add(dr.GetName(i),dr.GetValue(i));
+						h[dr.GetName(i)] = dr.GetValue(i);
 						if (fstROW && colList != null)
 						{
 							colList.Add(dr.GetName(i));
@@ -176,6 +179,10 @@ namespace torrelio
 			}
 			finally 
 			{
+				if (dr != null)
+					dr.Close();
+				if (cmd != null)
+					cmd.Dispose();
 			}
 	
 		}
@@ -185,6 +192,7 @@ namespace torrelio
 		public   override  void   selectDbSet(string sql, DataSet ds ,string srcTable) 
 		{
 			OleDbCommand cmd = null;
+			OleDbDataAdapter da = null;
 			try 
 			{
 
@@ -202,7 +210,7 @@ namespace torrelio
 					cmd.CommandTimeout = mintTimeOut;
 				}
 
-				OleDbDataAdapter da = new OleDbDataAdapter();
+				da = new OleDbDataAdapter();
 
 				da.SelectCommand = cmd;
 
@@ -223,6 +231,10 @@ namespace torrelio
 			}
 			finally 
 			{
+				if (da != null)
+					da.Dispose();
+				if (cmd != null)
+					cmd.Dispose();
 			}
 	
 		}
@@ -275,6 +287,8 @@ namespace torrelio
 			}
 			finally 
 			{
+				if (cmd != null)
+					cmd.Dispose();
 				cmd = null;
 			}
 		}

@@ -68,6 +68,14 @@ namespace torrelio.Tests
 				Assert.Equal(new[] { "コード,\"氏名,カナ\"", "A002,\"a,\"\"b\"\"\"" }, File.ReadAllLines(path, Sjis));
 				Assert.Equal(2, boxes.Count);
 				Assert.EndsWith("|CSVファイルを出力しました。", (string)boxes[1]);
+
+				// the logic's own grid CSV: every row and column
+				path = file("logic_out.csv");
+				System.Reflection.MethodInfo outputCsv = typeof(BaseLogic).GetMethod("outputCsv",
+					System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+				TestSupport.WithDialogs<Form>(() => TestSupport.WithMessageBoxes(() => outputCsv.Invoke(new TestLogic(form), new object[] { grid })),
+					f => TestSupport.AnswerSaveDialog(f, path));
+				Assert.Equal(new[] { "キー,コード,\"氏名,カナ\"", "K1,A001,山田", "K2,A002,\"a,\"\"b\"\"\"", ",," }, File.ReadAllLines(path, Sjis));
 			}
 		}
 

@@ -11,3 +11,6 @@ insert into t_script_test (id, name) values (&1, ':name')
 
 [select]
 select id, name from t_script_test where id >= &1 order by id -- comment
+
+[by_name]
+select id, name from t_script_test where name = ':name'
