@@ -104,8 +104,8 @@ namespace torrelio
 
 					SortedList row = (SortedList)map[section];
 					
-					// The value is split on every '=', so "a=b=c" stores only "b".
-					string [] items = line.Split("=".ToCharArray());
+					// Only the first '=' splits key and value, so "a=b=c" stores "b=c".
+					string [] items = line.Split("=".ToCharArray(), 2);
 					if(! row.ContainsKey(items[0].Trim()))
 					{
 						if(items.Length < 2)

@@ -22,7 +22,7 @@ namespace torrelio{
 
 		public static string var_dump(object obj,int recursion){
 			StringBuilder retstr = new StringBuilder();
-			if(recursion < 5){
+			if(recursion < 5 && obj != null){
 				System.Type stype = obj.GetType();
 			
 				System.Reflection.PropertyInfo[] pi = stype.GetProperties();

@@ -21,10 +21,15 @@ namespace torrelio.Tests
 				ok = MessageUtil.showMessage("HMSVCOMN_07");
 				cancel = MessageUtil.showMessage("HMSVCOMN_07");
 				MessageUtil.showMessage("HMSVCOMN_03", "顧客名");
+				MessageUtil.showMessage("HMSVTEST_01", "数量");
+				MessageUtil.showMessage("NOSUCH_01");
 			}, (title, text) => text.StartsWith("登録") && ok != DialogResult.None ? "Cancel" : "OK");
 			Assert.Equal(DialogResult.OK, ok);
 			Assert.Equal(DialogResult.Cancel, cancel);
 			Assert.Equal("torrelio サンプル [HMSVCOMN_03]|顧客名を入力してください。", seen[2]);
+			// a text holding '=' is read whole; an id missing from the catalogue still shows a box
+			Assert.Equal("torrelio サンプル [HMSVTEST_01]|数量=0 の行は登録しません。", seen[3]);
+			Assert.Equal("torrelio サンプル [NOSUCH_01]|", seen[4]);
 		}
 
 		[Fact]
