@@ -867,8 +867,8 @@ namespace torrelio
     private static string wa2sei(string waValue)
     {
         // Input is an era digit followed by yyMMdd, and the result is yyyyMMdd: "4010305" gives
-        // 1988+1, so "19890305". An era digit other than 1 to 4 adds 0, which gives year "0001"
-        // and makes the later date parse fail only if the result is invalid.
+        // 1988+1, so "19890305"; era digit 5 gives 2018+1. An era digit other than 1 to 5 gives
+        // an empty result, so the check fails.
         string strReturn = string.Empty;
         string dgo = string.Empty;
         string nen = string.Empty;
@@ -881,6 +881,9 @@ namespace torrelio
             dgo = waValue.Substring(0, 1);
             switch (dgo)
             {
+                case "5":
+                    addYY = 2018;
+                    break;
                 case "4":
                     addYY = 1988;
                     break;
@@ -893,6 +896,8 @@ namespace torrelio
                 case "1":
                     addYY = 1867;
                     break;
+                default:
+                    return strReturn;
             }
             nen = (addYY + int.Parse(waValue.Substring(1, 2))).ToString("0000");
             strReturn = nen + waValue.Substring(3, 4);

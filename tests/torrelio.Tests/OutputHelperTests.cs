@@ -232,6 +232,8 @@ namespace torrelio.Tests
 			Assert.False(ControlUtil.checkInput("2400", K.TIME, 5));
 			Assert.False(ControlUtil.checkInput("4010230", K.WAREKI, 10));
 			Assert.True(ControlUtil.checkInput("3640107", K.WAREKI, 10));
+			Assert.True(ControlUtil.checkInput("5060229", K.WAREKI, 10));
+			Assert.False(ControlUtil.checkInput("6010305", K.WAREKI, 10));
 			Assert.False(ControlUtil.checkInput("12345", K.ZIP_NO, 8));
 		}
 
