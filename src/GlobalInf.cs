@@ -173,7 +173,7 @@ namespace torrelio
 
 						if (colorMap == null) 
 							colorMap = new System.Collections.Hashtable();
-						colorMap.Add(name, Color.FromArgb(int.Parse(rgb[0]), int.Parse(rgb[1]), int.Parse(rgb[2])));
+						colorMap[name] = Color.FromArgb(int.Parse(rgb[0]), int.Parse(rgb[1]), int.Parse(rgb[2]));
 					}
 				}
 			}
@@ -253,7 +253,7 @@ namespace torrelio
 
 						if (maskMap == null) 
 							maskMap = new System.Collections.Hashtable();
-						maskMap.Add(name, mask_str);
+						maskMap[name] = mask_str;
 					}
 				}
 			}
@@ -308,6 +308,8 @@ namespace torrelio
 		{
 			try
 			{
+				if (!maskMap.ContainsKey(id.ToLower()))
+					throw new ArgumentException(id);
 				return (String) maskMap[id.ToLower()];
 			}
 			catch
