@@ -85,7 +85,9 @@ namespace torrelio{
 			//終了するまで待機
 			p.WaitForExit();
 
-			return p.ExitCode;
+			int exitCode = p.ExitCode;
+			p.Dispose();
+			return exitCode;
 		}
 
 		public static int execProcessDirect(string execFilename,string execArguments,bool waitFlg){
@@ -96,9 +98,14 @@ namespace torrelio{
 			if(p != null && waitFlg){
 				//終了するまで待機
 				p.WaitForExit();
-				return p.ExitCode;
+				int exitCode = p.ExitCode;
+				p.Dispose();
+				return exitCode;
 			}
 			else{
+				if(p != null){
+					p.Dispose();
+				}
 				return 0;
 			}
 		
@@ -112,6 +119,7 @@ namespace torrelio{
 		/// <returns>成功：1、失敗：0　失敗は呼び出し元は無視</returns>
 		public static int deleteOldFiles(string delPath,int iTerm){
 			int iRetCode = 0;
+			bool allDeleted = true;
 			try{
 				DirectoryInfo diTargetDir = new DirectoryInfo(delPath);
 				DateTime updatetTime = DateTime.Now;
@@ -119,11 +127,15 @@ namespace torrelio{
 
 				foreach(FileInfo file in diTargetDir.GetFiles()){
 					if(file.LastWriteTime.CompareTo(updatetTime) <= 0){
-						//経過期間を過ぎていたら削除
-						file.Delete();
+						//経過期間を過ぎていたら削除（削除できないファイルは残して次へ）
+						try{
+							file.Delete();
+						}catch(Exception){
+							allDeleted = false;
+						}
 					}
 				}
-				iRetCode = 1;
+				iRetCode = allDeleted ? 1 : 0;
 			}catch(Exception){
 				//処理が通らなくても呼び出し元に害がない
 			}

@@ -181,7 +181,14 @@ namespace torrelio{
 				smtp.EnableSsl = true;
 			}
 			//２．メール送信
-			smtp.Send(message);
+			try{
+				smtp.Send(message);
+			}
+			finally{
+				// 添付ファイルを解放する
+				message.Dispose();
+				smtp.Dispose();
+			}
 
 		}
 
