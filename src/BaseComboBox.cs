@@ -198,11 +198,19 @@ namespace torrelio
                         return;
                     }
 
-                    // An empty string clears the selection. Any other value selects by code, and a
-                    // code that is not in the list leaves the selection as the binding decides.
+                    // An empty string clears the selection. Any other value selects by code (the
+                    // item itself without a code division), and a code that is not in the list
+                    // leaves the selection as the binding decides.
                     if (!String.Empty.Equals(value))
                     {
-                        this.SelectedValue = value;
+                        if (string.IsNullOrEmpty(this.CodeKbn))
+                        {
+                            this.SelectedItem = value;
+                        }
+                        else
+                        {
+                            this.SelectedValue = value;
+                        }
                     }
                     else
                     {
@@ -256,9 +264,13 @@ namespace torrelio
         {
             string code = "";
 
-            // This assumes DataSource is the DataTable built by initControl. Before initControl,
-            // or without a code division, the cast or the loop fails.
+            // DataSource is the DataTable built by initControl. Without one (no code division),
+            // the items are plain strings and a matching item is its own code.
             DataTable dtSource = (DataTable)this.DataSource;
+            if (dtSource == null)
+            {
+                return this.Items.Contains(sName) ? sName : code;
+            }
 
             // 一覧から取得
             foreach (DataRow dr in dtSource.Rows)

@@ -174,12 +174,15 @@ namespace torrelio.Tests
 		public void codeComboListsNamesGivesTheCodeAndChildFollowsParent()
 		{
 			BaseComboBox pref = named<BaseComboBox>("pref"), city = named<BaseComboBox>("city");
-			BaseTextBox other = named<BaseTextBox>("other");
+			BaseComboBox plain = named<BaseComboBox>("plain");
+			BaseTextBox other = named<BaseTextBox>("other"), plainNm = named<BaseTextBox>("plainNm");
+			plain.Items.AddRange(new object[] { "A", "B" });
+			plain.NameObject = plainNm;
 			pref.CodeKbn = "PREF";
 			city.CodeKbn = "CITY";
 			city.ParentCode = pref;
 			pref.DropDownStyle = city.DropDownStyle = ComboBoxStyle.DropDownList;
-			BaseForm form = newForm("ComboForm", pref, city, other);
+			BaseForm form = newForm("ComboForm", pref, city, other, plain, plainNm);
 			try
 			{
 				Assert.Equal(new[] { "東京都", "大阪府" }, new[] { pref.GetItemText(pref.Items[0]), pref.GetItemText(pref.Items[1]) });
@@ -195,6 +198,17 @@ namespace torrelio.Tests
 				Assert.Equal(2, city.Items.Count);
 				city.Value = "02";
 				Assert.Equal(new[] { "02", "中央区" }, new[] { city.Value, city.Text });
+
+				// without a code division the items are the values, and a typed item is checked
+				plain.Value = "B";
+				Assert.Equal("B", plain.Value);
+				focus(plain);
+				plain.Text = "A";
+				Assert.True(plain.checkInput());
+				Assert.Empty(focus(other));
+				Assert.Equal("A", plainNm.Text);
+				plain.Text = "Z";
+				Assert.False(plain.checkInput());
 			}
 			finally
 			{
