@@ -937,10 +937,9 @@ namespace torrelio {
             if (this._all_controls.ContainsKey(objectId)) {
                 Control ctrl = (Control)this._all_controls[objectId];
                 if (ctrl is BaseTextBox) {
-                    // Returns the Enabled state as read.
-                    isLocked = ((BaseTextBox)ctrl).Enabled;
+                    isLocked = !((BaseTextBox)ctrl).Enabled;
                 }else {
-                    isLocked = ctrl.Enabled;
+                    isLocked = !ctrl.Enabled;
                 }
             }
             return isLocked;

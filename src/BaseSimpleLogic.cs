@@ -271,7 +271,7 @@ namespace torrelio
 		/// <returns>Lock状態(参照可能？)</returns>
 		public bool getFieldEnabled(string objectId)
 		{
-			return thisForm.getObjectLocked(objectId);
+			return !thisForm.getObjectLocked(objectId);
 		}
 
 		/// <summary>

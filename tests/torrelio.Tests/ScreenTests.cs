@@ -114,6 +114,7 @@ namespace torrelio.Tests
 				f.lockObject("t8_nm", false);
 				f.showObject("t8_id", false);
 				Assert.False(f.getControl("t8_nm").Enabled || f.getControl("t8_id").Visible);
+				Assert.True(f.getObjectLocked("t8_nm") && !f.getObjectLocked("t8_id"));
 
 				f.setAllReadOnly(true, new ArrayList { "t8_id" });
 				Assert.True(((BaseTextBox)f.getControl("t8_memo")).ReadOnly);
