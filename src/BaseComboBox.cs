@@ -455,6 +455,7 @@ namespace torrelio
                     SendKeys.Send("{TAB}");
                 }
             }
+            frm.Dispose();
         }
 
         /// <summary>

@@ -318,6 +318,7 @@ namespace torrelio
                     // against the value saved at Enter.
                     SendKeys.Send("{TAB}");
                 }
+                frm.Dispose();
             }
             catch (Exception) { }
         }

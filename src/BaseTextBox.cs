@@ -735,6 +735,7 @@ namespace torrelio
                     SendKeys.Send("{TAB}");
                 }
             }
+            codeSearch.Dispose();
         }
 
         /// <summary>
@@ -1231,6 +1232,7 @@ namespace torrelio
 
                     SendKeys.Send("{TAB}");
                 }
+                cal.Dispose();
             }
             catch ( Exception )
             {

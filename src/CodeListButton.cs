@@ -97,6 +97,7 @@ namespace torrelio
                             this.LinkObject.Text = frm.hanNm;
                         }
                     }
+                    frm.Dispose();
                 }
                 else
                 {
