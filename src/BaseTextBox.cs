@@ -350,7 +350,7 @@ namespace torrelio
                     if ( map.Length > 1 )
                     {
                         String v = String.Empty;
-                        if ( ht != null )
+                        if ( ht != null && ht[map[0]] != null )
                         {
                             v = ht[map[0]].ToString();
                         }
@@ -560,6 +560,7 @@ namespace torrelio
                 // 以下順不同
                 bool keyFlg = this._enterKeyFlg;
                 this._enterKeyFlg = false;
+                forwardCheckFlg = false;
 
                 string loginValue = saveValue;
                 saveValue = null;
@@ -747,6 +748,9 @@ namespace torrelio
         {
             try
             {
+                // 前回のキーで立ったまま残ったカーソル移動フラグはクリア
+                forwardCheckFlg = false;
+
                 // プロパティウィンドウ用
                 if ( this.DesignMode )
                 {
@@ -899,8 +903,8 @@ namespace torrelio
             //制御キーで無い場合は、カーソル移動フラグをたてておく
             if ( !e.Handled )
             {
-                // Only keys that were not rejected arm auto-forward, so a blocked key or a
-                // programmatic Text change never moves focus.
+                // Only keys that were not rejected arm auto-forward, until the next key or Leave,
+                // so a blocked key or a programmatic Text change never moves focus.
                 forwardCheckFlg = true;
             }
         }
@@ -1083,9 +1087,9 @@ namespace torrelio
             {
                 if ( !string.IsNullOrEmpty(this.Text) )
                 {
-                    // Moves on by sending Tab once the character count reaches MaxLength, so Leave
-                    // and validation run as if the user had tabbed.
-                    if ( this.Text.Length >= MaxLength )
+                    // Moves on by sending Tab once the character count (the byte count in byte
+                    // mode) reaches MaxLength, so Leave and validation run as if the user had tabbed.
+                    if ( (this._byteMode ? BaseLogic.lenByte(this.Text) : this.Text.Length) >= MaxLength )
                     {
                         SendKeys.Send("{TAB}");
 
