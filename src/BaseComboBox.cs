@@ -705,7 +705,10 @@ namespace torrelio
                     f.checkEvent(this);
                 }
             }
-            catch (Exception) { }
+            catch (Exception f)
+            {
+                Logger.errorLog(f);
+            }
         }
     }
 }

@@ -50,7 +50,7 @@ namespace torrelio
             try
             {
                 // Nothing happens when LinkObject is not set or cannot take input, and any
-                // exception from the form call is swallowed.
+                // exception from the form call is logged.
                 if (this.LinkObject != null)
                 {
                     if (this.LinkObject.Enabled && this.LinkObject.Visible && !this.LinkObject.ReadOnly)
@@ -64,7 +64,10 @@ namespace torrelio
                     }
                 }
             }
-            catch { }
+            catch (Exception f)
+            {
+                Logger.errorLog(f);
+            }
         }
     }
 }
