@@ -15,11 +15,11 @@ namespace torrelio
 
         //IMEの変換結果を取得
         [DllImport("Imm32.dll")]
-        private static extern Int32 ImmGetContext(IntPtr hWnd);
+        private static extern IntPtr ImmGetContext(IntPtr hWnd);
         [DllImport("Imm32.dll")]
-        private static extern Int32 ImmGetCompositionString(Int32 hIMC, Int32 dwIndex, System.Text.StringBuilder lpBuf, Int32 dwBufLen);
+        private static extern Int32 ImmGetCompositionString(IntPtr hIMC, Int32 dwIndex, System.Text.StringBuilder lpBuf, Int32 dwBufLen);
         [DllImport("Imm32.dll")]
-        private static extern bool ImmReleaseContext(IntPtr hWnd, Int32 hIMC);
+        private static extern bool ImmReleaseContext(IntPtr hWnd, IntPtr hIMC);
 
         //Windowsメッセージ/コマンド定数
         private const Int32 WM_IME_COMPOSITION = 0x010F;
@@ -36,7 +36,7 @@ namespace torrelio
                 if ((m.Msg == WM_IME_COMPOSITION) && ((m.LParam.ToInt32() & GCS_RESULTREADSTR) == GCS_RESULTREADSTR))
                 {
                     //変換結果文字列を取得
-                    int hIMC = ImmGetContext(this.Handle);
+                    IntPtr hIMC = ImmGetContext(this.Handle);
                     // The first call with a null buffer and length 0 returns the size in bytes; a
                     // buffer of that many spaces is then filled by the second call.
                     int BufLen = ImmGetCompositionString(hIMC, GCS_RESULTREADSTR, null, 0);
