@@ -1127,8 +1127,7 @@ namespace torrelio {
 				if (!paramMap.ContainsKey(key)) return false;
 				// 値が空の場合
 				String val = (String)paramMap[key];
-				// A null value passes this check; only an empty string counts as missing.
-				if (String.Empty.Equals(val)) return false;
+				if (String.IsNullOrEmpty(val)) return false;
 			}
 			// 正常と判断
 			return true;
@@ -1648,9 +1647,11 @@ namespace torrelio {
                         if (!btn.Enabled || !btn.Visible) return;
                         e.Handled = true;
                         btn.Focus();
-                        // Unlike plain function keys, the Shift mapping clicks even when focus
-                        // failed to move.
-                        btn.PerformClick();
+                        // As with plain function keys, the click is not performed when
+                        // validation of the field being left cancels the move.
+                        if (btn.Focused) {
+                            btn.PerformClick();
+                        }
                     }
 				} else if (e.KeyCode == Keys.D && e.Shift && e.Alt) {
 					// キャッシュデータ等を初期化
@@ -2148,7 +2149,7 @@ namespace torrelio {
 				}
 			}
 			this.needIds = removeKeyIds;
-			return false;
+			return true;
 		}
 
 		/// <summary>
