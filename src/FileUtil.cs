@@ -62,7 +62,7 @@ namespace torrelio{
 			}
 			else{
 				fname = sfd.FileName;
-				if(fname.IndexOf('.') < 0){
+				if(!Path.HasExtension(fname)){
 					fname = fname + ".csv";
 				}
 				return fname;
