@@ -1875,7 +1875,7 @@ namespace torrelio
                     // ---
                     // マスク付テキスト
                     // ---
-                    else if (COLTYPE_MASK_DATE.Equals(colInfo.colType) || COLTYPE_MASK_MONTH.Equals(colInfo.colType))
+                    else if (COLTYPE_MASK_DATE.Equals(colInfo.colType) || COLTYPE_MASK_MONTH.Equals(colInfo.colType) || COLTYPE_MASK_CUSTOM.Equals(colInfo.colType))
                     {
                         // 区切り文字を除去
                         fieldValue = getMaskReadValue(colInfo.colId, getCellString(rowInfo.Cells[colInfo.colId].Value));

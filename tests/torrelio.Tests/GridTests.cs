@@ -149,6 +149,22 @@ namespace torrelio.Tests
 
 			ArrayList rows = TestSupport.Query("select concat_ws(' ', g_no, g_cd, g_qty, g_upd) as r from t_g_detail where g_slip = 'S1' order by g_no");
 			Assert.Equal(new object[] { "1 A01 5 GridTestForm", "3 B01 4 GridTestForm" }, rows.Cast<Hashtable>().Select(r => r["r"]));
+
+			// Deleting by a key shown through a custom mask ("2024-01-01") finds the stored "20240101".
+			GridTestForm masked = new GridTestForm();
+			masked.grid.Name = "grdMask";
+			masked.setSessionLocalString("g_slip", "S1");
+			Assert.Empty(TestSupport.WithMessageBoxes(() =>
+			{
+				masked.Show();
+				Assert.True(masked.grid.loadBind(masked.logic));
+				Assert.Equal("2024-01-01", masked.grid.getCellString(masked.grid["g_date", 0].Value));
+				masked.logic.beginTran();
+				Assert.True(masked.grid.deleteBind(masked.logic));
+				masked.logic.commitTran();
+			}));
+			masked.Dispose();
+			Assert.Equal(new object[] { "3" }, TestSupport.Query("select g_no from t_g_detail where g_slip = 'S1'").Cast<Hashtable>().Select(r => r["g_no"]));
 		}
 
 		[Fact]
