@@ -3495,7 +3495,7 @@ namespace torrelio
                 {
                     chk_OK = true;
                 }// 現在セルのReadOnly属性展開許容モードかどうか
-                else if (this[colNo, rowNo].ReadOnly && FocusReadOnlyMode)
+                else if (this[colNo, rowNo].Visible && this[colNo, rowNo].ReadOnly && FocusReadOnlyMode)
                 {
                     chk_OK = true;
                 }

@@ -107,6 +107,14 @@ namespace torrelio.Tests
 				Assert.IsType<BaseGridMaskedTextBoxEditingControl>(type(1, "g_date", "20240315"));
 				Assert.Equal("2024/03/15", cell(1, "g_date"));
 				Assert.Equal("20240315", grid.readCellString(1, "g_date"));
+
+				// Enter with read-only cells focusable skips the hidden (here read-only) flag columns.
+				grid.FocusReadOnlyMode = true;
+				grid.Columns["chg_flg"].ReadOnly = true;
+				grid.CurrentCell = grid["g_date", 0];
+				typeof(BaseGrid).GetMethod("ProcessDialogKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+					.Invoke(grid, new object[] { Keys.Return });
+				Assert.Equal(grid["g_no", 1], grid.CurrentCell);
 			});
 			Assert.Equal(new object[] { "|入力が正しくありません。" }, boxes.ToArray());
 		}
