@@ -89,9 +89,12 @@ namespace torrelio
                     return;
                 }
 
-                // The cut is in characters, not bytes, so wide characters can still exceed the
-                // byte room.
-                string clipText = str.Substring(0, ableByteSize);
+                // 文字単位で残りバイト数に収まるまで詰める
+                string clipText = str.Substring(0, System.Math.Min(ableByteSize, str.Length));
+                while (BaseLogic.lenByte(clipText) > ableByteSize)
+                {
+                    clipText = clipText.Substring(0, clipText.Length - 1);
+                }
                 this.SelectedText = clipText;
                 return;
 
