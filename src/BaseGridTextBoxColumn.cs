@@ -51,10 +51,10 @@ namespace torrelio
         // .Clone()
         public override object Clone()
         {
-            // Only MaxInputLength is carried over; ByteMode and LockBackColor are not copied into
-            // the clone here.
             BaseGridTextBoxColumn clone = (BaseGridTextBoxColumn)base.Clone();
             clone.MaxInputLength = MaxInputLength;
+            clone.ByteMode = ByteMode;
+            clone.LockBackColor = LockBackColor;
             return clone;
         }
 

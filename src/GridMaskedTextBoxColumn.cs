@@ -96,11 +96,11 @@ namespace torrelio
         /// </summary>
         public override object Clone()
         {
-            // base.Clone does not copy these custom properties, so they are set here;
-            // LockBackColor is not copied and returns to its default in the clone.
+            // base.Clone does not copy these custom properties, so they are set here.
             BaseGridMaskedTextBoxColumn col = (BaseGridMaskedTextBoxColumn)base.Clone();
             col.Mask = this.Mask;
             col.SepInclude = this.SepInclude;
+            col.LockBackColor = this.LockBackColor;
             return col;
         }
 
