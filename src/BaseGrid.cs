@@ -6069,9 +6069,9 @@ namespace torrelio
             string fmt = Columns[colId].InheritedStyle.Format;
             if (checkNumberFormatEx(fmt, out dp))
             {
-                // Only the plain "0" format counts as having no thousands separator. All other
+                // The plain "0" and "0.0" formats have no thousands separator. All other
                 // numeric formats report a comma.
-                commaFlg = !"0".Equals(fmt);
+                commaFlg = !"0".Equals(fmt) && !"0.0".Equals(fmt);
                 rtnVal = true;
             }
             else
