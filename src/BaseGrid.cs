@@ -1875,7 +1875,7 @@ namespace torrelio
                     // ---
                     // マスク付テキスト
                     // ---
-                    else if (COLTYPE_MASK_DATE.Equals(colInfo.colType) || COLTYPE_MASK_MONTH.Equals(colInfo.colType))
+                    else if (COLTYPE_MASK_DATE.Equals(colInfo.colType) || COLTYPE_MASK_MONTH.Equals(colInfo.colType) || COLTYPE_MASK_CUSTOM.Equals(colInfo.colType))
                     {
                         // 区切り文字を除去
                         fieldValue = getMaskReadValue(colInfo.colId, getCellString(rowInfo.Cells[colInfo.colId].Value));
@@ -3495,7 +3495,7 @@ namespace torrelio
                 {
                     chk_OK = true;
                 }// 現在セルのReadOnly属性展開許容モードかどうか
-                else if (this[colNo, rowNo].ReadOnly && FocusReadOnlyMode)
+                else if (this[colNo, rowNo].Visible && this[colNo, rowNo].ReadOnly && FocusReadOnlyMode)
                 {
                     chk_OK = true;
                 }
@@ -6069,9 +6069,9 @@ namespace torrelio
             string fmt = Columns[colId].InheritedStyle.Format;
             if (checkNumberFormatEx(fmt, out dp))
             {
-                // Only the plain "0" format counts as having no thousands separator. All other
+                // The plain "0" and "0.0" formats have no thousands separator. All other
                 // numeric formats report a comma.
-                commaFlg = !"0".Equals(fmt);
+                commaFlg = !"0".Equals(fmt) && !"0.0".Equals(fmt);
                 rtnVal = true;
             }
             else
