@@ -80,33 +80,28 @@ namespace torrelio{
 			ProcessStartInfo psi = new ProcessStartInfo();
 			psi.FileName = exeDir + Path.DirectorySeparatorChar + execFilename;
 			psi.Arguments = execArguments;
-			Process p = Process.Start(psi);
+			using(Process p = Process.Start(psi)){
 
-			//終了するまで待機
-			p.WaitForExit();
+				//終了するまで待機
+				p.WaitForExit();
 
-			int exitCode = p.ExitCode;
-			p.Dispose();
-			return exitCode;
+				return p.ExitCode;
+			}
 		}
 
 		public static int execProcessDirect(string execFilename,string execArguments,bool waitFlg){
 		
 			//プロセスを起動する
-			Process p = Process.Start(execFilename, execArguments);
+			using(Process p = Process.Start(execFilename, execArguments)){
 		
-			if(p != null && waitFlg){
-				//終了するまで待機
-				p.WaitForExit();
-				int exitCode = p.ExitCode;
-				p.Dispose();
-				return exitCode;
-			}
-			else{
-				if(p != null){
-					p.Dispose();
+				if(p != null && waitFlg){
+					//終了するまで待機
+					p.WaitForExit();
+					return p.ExitCode;
 				}
-				return 0;
+				else{
+					return 0;
+				}
 			}
 		
 		}
