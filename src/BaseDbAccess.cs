@@ -144,18 +144,18 @@ namespace torrelio
 		{
 			string retstr = "";
 			int i = 0;
-			string strPath = default(string);
+			string strPath = null;
 			StreamReader objReader = null;
-			string strLine = default(string);
+			string strLine = null;
 			string strLinecompare = System.String.Empty;
 			bool blnReadData = false;
-			string tmpSql = default(string);
+			string tmpSql = null;
 			bool blnBlockComment = false;
 			int idx = 0;
 			int idxBegin = 0;
 			int idxEnd = 0;
 			bool blnCut = false;
-			string[] aryParam = default(string[]);
+			string[] aryParam = null;
 			bool blnSectionFound = false;
 			
 			try
