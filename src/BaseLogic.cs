@@ -179,8 +179,7 @@ namespace torrelio
             // Opens a new connection each time; calling it twice before commit or rollback drops
             // the earlier connection without closing it.
             activeDb = connectDb();
-            bool rtn = activeDb.execute("begin transaction");
-            return rtn;
+            return activeDb.execute("begin transaction");
         }
 
         // commit
@@ -340,7 +339,7 @@ namespace torrelio
         {
             // Null or empty becomes the SQL keyword null, so the caller must not wrap the result
             // in quotes.
-            if ((object)value == null || "".Equals(value))
+            if (value == null || "".Equals(value))
             {
                 value = "null";
             }
