@@ -682,10 +682,10 @@ namespace torrelio
         public string getDsnName()
         {
             string rtn = "";
-            IPHostEntry iPHostEntry = Dns.Resolve(Dns.GetHostName());
-            foreach (var i in iPHostEntry.AddressList)
+            IPHostEntry hostEntry = Dns.Resolve(Dns.GetHostName());
+            foreach (var address in hostEntry.AddressList)
             {
-                rtn += Dns.GetHostByAddress(i).HostName.ToString();
+                rtn += Dns.GetHostByAddress(address).HostName;
             }
             return rtn;
         }
