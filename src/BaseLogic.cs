@@ -91,11 +91,11 @@ namespace torrelio
             // Outside a transaction a connection is opened for this one call and closed
             // afterwards.
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             ArrayList rtn;
             try
@@ -104,7 +104,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -117,11 +117,11 @@ namespace torrelio
             Hashtable bindTbl, ArrayList colList)
         {
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             ArrayList rtn;
             try
@@ -130,7 +130,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -154,11 +154,11 @@ namespace torrelio
             Hashtable bindTbl, DataSet ds, string srcTable)
         {
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             try
             {
@@ -166,7 +166,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -238,11 +238,11 @@ namespace torrelio
         public bool executeCommit(string sql, Hashtable binParamMap)
         {
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             bool ret;
             try
@@ -251,7 +251,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -263,11 +263,11 @@ namespace torrelio
             Hashtable bindTbl, Hashtable binParamMap)
         {
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             bool ret;
             try
@@ -283,7 +283,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
