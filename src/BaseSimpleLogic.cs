@@ -456,20 +456,20 @@ namespace torrelio
 			foreach (string param in paramList)
 			{
 				// 空白または引用符を含む値は""で囲む
-				string chacValue = "@" + param;
-				if (chacValue.IndexOf(' ') >= 0 || chacValue.IndexOf('"') >= 0)
+				string argValue = "@" + param;
+				if (argValue.IndexOf(' ') >= 0 || argValue.IndexOf('"') >= 0)
 				{
 					// Example: param "a b" becomes "@a b", which is then wrapped as "\"@a b\"".
 					// Embedded quotes are escaped as \".
-					chacValue = "\"" + chacValue.Replace("\"", "\\\"") + "\"";
+					argValue = "\"" + argValue.Replace("\"", "\\\"") + "\"";
 				}
-				startParam += "\b" + chacValue;
+				startParam += "\b" + argValue;
 			}
 			// Here \b becomes a space, so the arguments reach hmsrepboot.exe as one command line.
 			// Unquoted values must not contain spaces. An exit code of 0 means success.
 			int printResult = FileUtil.execProcess("hmsrepboot.exe", startParam.Replace('\b', ' '));
-			bool isSucess = printResult == 0;
-			if (!isSucess)
+			bool isSuccess = printResult == 0;
+			if (!isSuccess)
 			{
 				MessageUtil.showMessage("HMSVCOMN_05");
 				// As in outputReport, failure is reported only through the message. The return
@@ -1637,7 +1637,7 @@ namespace torrelio
 				// The cast happens first, so a non-byte[] value is caught below and returns null.
 				// A null value returns null here.
 				if (yStamp == null) return null;
-				int iFirst = 0;
+				int iPos = 0;
 				// The first byte is skipped and the rest is read as pairs of hex digits. Example:
 				// 5 bytes gives (5-1)/2 = 2 output bytes from positions 1..4.
 				int iLen = (yStamp.Length - 1) / 2;
@@ -1653,7 +1653,7 @@ namespace torrelio
 					charByte[1] = System.Convert.ToChar(yStamp[i + 1]);
 					
 					string s = char.ToString(charByte[0]) + char.ToString(charByte[1]);
-					dStamp[iFirst++] = System.Convert.ToByte(s, 16);
+					dStamp[iPos++] = System.Convert.ToByte(s, 16);
 				}
 				// 変換したデータをイメージに変換
 				MemoryStream msStamp = new MemoryStream(dStamp);
