@@ -14,7 +14,7 @@ namespace torrelio
         /// <param name="g">描画対象</param>
         /// <param name="filename">ファイル名</param>
         public abstract void drawImage(Graphics g, string filename,
-            int px, int py, int pweigth, int pheight);
+            int px, int py, int pwidth, int pheight);
 
         /// <summary>
         /// 図形タグを描画します。
@@ -22,7 +22,7 @@ namespace torrelio
         /// <param name="g">描画対象</param>
         /// <param name="filename">ファイル名</param>
         public abstract void drawImage(Graphics g, string filename,
-            int px, int py, int pweigth, int pheight,double densityXY);
+            int px, int py, int pwidth, int pheight,double densityXY);
 
         /// <summary>
         /// サーバーURLを指定します。
