@@ -54,10 +54,10 @@ namespace torrelio {
             String ro = String.Empty;
             String cn = String.Empty;
             String ti = String.Empty;
-            String ty = String.Empty;
-            String si = String.Empty;
+            String so = String.Empty;
+            String rs = String.Empty;
             String vi = String.Empty;
-            String pt = String.Empty;
+            String nt = String.Empty;
 
             if(param.Length > 0){
                 cm = param[0];
@@ -80,7 +80,7 @@ namespace torrelio {
             }
 
             if(param.Length > 5){
-                ty = param[5];
+                so = param[5];
             }
 
             if(param.Length > 6){
@@ -88,11 +88,11 @@ namespace torrelio {
             }
 
             if(param.Length > 7){
-                pt = param[7];
+                nt = param[7];
             }
 
             if(param.Length > 8) {
-                si = param[8];
+                rs = param[8];
             }
 
             this.colMode = cm;
@@ -105,8 +105,8 @@ namespace torrelio {
             // Position 2 holds one word, so readOnly and upperMode are never both true.
             this.readOnly   = "readonly".Equals(ro);
             this.upperMode  = "upper".Equals(ro);
-            this.sortable   = "sort".Equals(ty);
-            this.noTrimMode = "notrim".Equals(pt);
+            this.sortable   = "sort".Equals(so);
+            this.noTrimMode = "notrim".Equals(nt);
             // Defaults to the global setting. Position 8, if present, overrides it below.
             this.resizable  = GlobalInf.gridColumnResize;
 
@@ -145,9 +145,9 @@ namespace torrelio {
 
             }
 
-            if(!String.Empty.Equals(si)) {
+            if(!String.Empty.Equals(rs)) {
                 // A non-empty position 8 other than "resize" turns resizing off.
-                this.resizable = "resize".Equals(si);
+                this.resizable = "resize".Equals(rs);
             }
 
             // カスタムタイプの分解
