@@ -91,11 +91,11 @@ namespace torrelio
             // Outside a transaction a connection is opened for this one call and closed
             // afterwards.
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             ArrayList rtn;
             try
@@ -104,7 +104,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -117,11 +117,11 @@ namespace torrelio
             Hashtable bindTbl, ArrayList colList)
         {
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             ArrayList rtn;
             try
@@ -130,7 +130,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -154,11 +154,11 @@ namespace torrelio
             Hashtable bindTbl, DataSet ds, string srcTable)
         {
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             try
             {
@@ -166,7 +166,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -179,8 +179,7 @@ namespace torrelio
             // Opens a new connection each time; calling it twice before commit or rollback drops
             // the earlier connection without closing it.
             activeDb = connectDb();
-            bool rtn = activeDb.execute("begin transaction");
-            return rtn;
+            return activeDb.execute("begin transaction");
         }
 
         // commit
@@ -239,11 +238,11 @@ namespace torrelio
         public bool executeCommit(string sql, Hashtable binParamMap)
         {
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             bool ret;
             try
@@ -252,7 +251,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -264,11 +263,11 @@ namespace torrelio
             Hashtable bindTbl, Hashtable binParamMap)
         {
             BaseDbAccess db = activeDb;
-            bool oldMode = false;
+            bool ownConnection = false;
             if (db == null)
             {
                 db = connectDb();
-                oldMode = true;
+                ownConnection = true;
             }
             bool ret;
             try
@@ -284,7 +283,7 @@ namespace torrelio
             }
             finally
             {
-                if (oldMode)
+                if (ownConnection)
                 {
                     db.disconnect();
                 }
@@ -340,7 +339,7 @@ namespace torrelio
         {
             // Null or empty becomes the SQL keyword null, so the caller must not wrap the result
             // in quotes.
-            if ((object)value == null || "".Equals(value))
+            if (value == null || "".Equals(value))
             {
                 value = "null";
             }
@@ -683,10 +682,10 @@ namespace torrelio
         public string getDsnName()
         {
             string rtn = "";
-            IPHostEntry iPHostEntry = Dns.Resolve(Dns.GetHostName());
-            foreach (var i in iPHostEntry.AddressList)
+            IPHostEntry hostEntry = Dns.Resolve(Dns.GetHostName());
+            foreach (var address in hostEntry.AddressList)
             {
-                rtn += Dns.GetHostByAddress(i).HostName.ToString();
+                rtn += Dns.GetHostByAddress(address).HostName;
             }
             return rtn;
         }
