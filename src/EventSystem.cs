@@ -57,15 +57,13 @@ namespace torrelio{
 	
 		private static double getDouble(BaseForm myForm,string objectId){
 			double ret = 0;
-			string tmp = getString(myForm,objectId);
-			Double.TryParse(tmp,out ret);
+			Double.TryParse(getString(myForm,objectId),out ret);
 			return ret;
 		}
 
 		private static decimal getDecimal(BaseForm myForm,string objectId){
 			decimal ret = 0;
-			string tmp = getString(myForm,objectId);
-			decimal.TryParse(tmp,out ret);
+			decimal.TryParse(getString(myForm,objectId),out ret);
 			return ret;
 		}
 		private static void setString(BaseForm myForm,string objectId,string wValue){
@@ -113,29 +111,29 @@ namespace torrelio{
 
 		private static void doCmdADD(BaseForm myForm,string[] evtp){
 		
-			double a1 = getDouble(myForm,evtp[2]);
-			double b1 = 0;
+			double firstVal = getDouble(myForm,evtp[2]);
+			double restTotal = 0;
 			for(int i = 3; i < evtp.Length; i++){
-				b1 += getDouble(myForm,evtp[i]);
+				restTotal += getDouble(myForm,evtp[i]);
 			}
-			setString(myForm,evtp[1],(a1 + b1).ToString());
+			setString(myForm,evtp[1],(firstVal + restTotal).ToString());
 		}
 
 		private static void doCmdSUB(BaseForm myForm,string[] evtp){
 		
-			double a1 = getDouble(myForm,evtp[2]);
-			double b1 = 0;
+			double firstVal = getDouble(myForm,evtp[2]);
+			double restTotal = 0;
 			for(int i = 3; i < evtp.Length; i++){
-				b1 += getDouble(myForm,evtp[i]);
+				restTotal += getDouble(myForm,evtp[i]);
 			}
-			setString(myForm,evtp[1],(a1 - b1).ToString());
+			setString(myForm,evtp[1],(firstVal - restTotal).ToString());
 		}
 
 		private static void doCmdMUL(BaseForm myForm,string[] evtp){
 		
-			decimal a1 = getDecimal(myForm,evtp[2]);
-			decimal a2 = getDecimal(myForm,evtp[3]);
-			decimal a3 = a1 * a2;
+			decimal val1 = getDecimal(myForm,evtp[2]);
+			decimal val2 = getDecimal(myForm,evtp[3]);
+			decimal retVal = val1 * val2;
 			String roundType = "";
 			string chkMode = "";
 			int dp = 0;
@@ -164,23 +162,21 @@ namespace torrelio{
 			}
 		
 			if("1".Equals(roundType)){
-				a3 = Math.Ceiling(a3);
+				retVal = Math.Ceiling(retVal);
 			}
 			else if("0".Equals(roundType)){
-				a3 = Math.Floor(a3);
+				retVal = Math.Floor(retVal);
 			}
 			else{
-				a3 = Math.Round(a3,dp,MidpointRounding.AwayFromZero);		// 指定小数点桁位で丸め
+				retVal = Math.Round(retVal,dp,MidpointRounding.AwayFromZero);		// 指定小数点桁位で丸め
 			}
 		
-			setString(myForm,evtp[1],(a3).ToString());
+			setString(myForm,evtp[1],retVal.ToString());
 		}
 
 		private static void doCmdLSUM(BaseForm myForm,string[] evtp){
 		
-			double a1 = getListTotal(myForm,evtp[2]);
-
-			setString(myForm,evtp[1],(a1).ToString());
+			setString(myForm,evtp[1],getListTotal(myForm,evtp[2]).ToString());
 		}
 
 		private static string getSqlWhere(BaseForm myForm,string condParam){
@@ -194,7 +190,7 @@ namespace torrelio{
 				string[] tcond = cond.Split(new char[] {'<'});
 			
 				string col = tcond[0];
-				string crtl = tcond[1];
+				string ctrlId = tcond[1];
 
 				if(!wflg){
 					ret += " and ";
@@ -203,7 +199,7 @@ namespace torrelio{
 					ret += " where ";
 					wflg = false;
 				}
-				string selv = getString(myForm,crtl);
+				string selv = getString(myForm,ctrlId);
 				selv = "'" + DbUtil.sqlString(selv) + "'";
 				ret += col + " = " + selv;
 			}
@@ -382,33 +378,33 @@ namespace torrelio{
 
 		private static void doCmdRATELESS(BaseForm myForm,string[] evtp){
 		
-			double s1 = getDouble(myForm,evtp[2]);
-			double s2 = 1;
+			double baseVal = getDouble(myForm,evtp[2]);
+			double mulVal = 1;
 			if(!"".Equals(evtp[3])){
-				s2 = getDouble(myForm,evtp[3]);
+				mulVal = getDouble(myForm,evtp[3]);
 			}
-			double s3 = 0;
+			double lessRate = 0;
 			if(!"".Equals(evtp[4])){
-				s3 = getDouble(myForm,evtp[4]);
+				lessRate = getDouble(myForm,evtp[4]);
 			}
-			string rk = "2";
+			string roundType = "2";
 			if(!"".Equals(evtp[5])){
-				rk = getString(myForm,evtp[5]);
+				roundType = getString(myForm,evtp[5]);
 			}
 
-			double rtnVal = s1 * s2 * (100 - s3) / 100;
+			double rtnVal = baseVal * mulVal * (100 - lessRate) / 100;
 		
-			if("2".Equals(rk)){
+			if("2".Equals(roundType)){
 				rtnVal = Math.Round(rtnVal,0,MidpointRounding.AwayFromZero);
 			}
-			else if("1".Equals(rk)){
+			else if("1".Equals(roundType)){
 				rtnVal = Math.Ceiling(rtnVal);
 			}
-			else if("0".Equals(rk)){
+			else if("0".Equals(roundType)){
 				rtnVal = Math.Floor(rtnVal);
 			}
 		
-			setString(myForm,evtp[1],(rtnVal).ToString());
+			setString(myForm,evtp[1],rtnVal.ToString());
 		}
 	
 		private static void doCmdLOCKCTL(BaseForm myForm,string[] evtp){
