@@ -387,7 +387,7 @@ namespace torrelio
 
             try
             {
-                string sv = this.saveValue;
+                string savedValue = this.saveValue;
                 // The baseline is cleared before the colour and enabled checks, so a disabled
                 // combo still starts fresh on its next Enter.
                 this.saveValue = null;
@@ -403,7 +403,7 @@ namespace torrelio
                 // If Value changed, the form is notified here only when ChangeEventMode is off;
                 // when it is on, SelectedValueChanged already did this, and notifying here as well
                 // would run the checks twice.
-                if (!this.Value.Equals(sv))
+                if (!this.Value.Equals(savedValue))
                 {
                     // 選択値変更時にイベントを発生させる設定の場合は
                     // 選択値変更イベントで処理するためここでは実行しない
@@ -621,21 +621,21 @@ namespace torrelio
 
                 dtSource.Rows.Clear();
 
-                SortedList list;
+                SortedList codeMap;
                 if (this.ParentCode != null)
                 {
                     // With a parent control, only codes under the parent's current value are
                     // loaded, so the list must be refreshed when the parent changes.
-                    list = CodeUtil.getCodeMap(this._codeKbn, ControlUtil.getString(this.ParentCode));
+                    codeMap = CodeUtil.getCodeMap(this._codeKbn, ControlUtil.getString(this.ParentCode));
                 }
                 else
                 {
-                    list = CodeUtil.getCodeMap(this._codeKbn);
+                    codeMap = CodeUtil.getCodeMap(this._codeKbn);
                 }
 
-                SortedList list2 = new SortedList();
+                SortedList sortedMap = new SortedList();
 
-                foreach (Hashtable ht in list.Values)
+                foreach (Hashtable ht in codeMap.Values)
                 {
                     string key;
                     if (this.ParentCode != null)
@@ -658,10 +658,10 @@ namespace torrelio
 
                     // SortedList.Add throws on a duplicate key, so two entries with the same key
                     // stop the refresh with the DataSource still unbound.
-                    list2.Add(key, ht);
+                    sortedMap.Add(key, ht);
                 }
 
-                foreach (Hashtable ht in list2.Values)
+                foreach (Hashtable ht in sortedMap.Values)
                 {
                     string key;
                     if (this.ParentCode != null)

@@ -230,11 +230,11 @@ namespace torrelio
             {
                 // saveValue is cleared before the comparison, so the next Enter captures a fresh
                 // baseline even if the later steps throw.
-                string sv = this.saveValue;
+                string savedValue = this.saveValue;
                 this.saveValue = null;
                 // Completion, defaulting and form validation run only when the text differs from
                 // the value held at Enter. Leaving without an edit triggers none of them.
-                if (!this.Text.Equals(sv))
+                if (!this.Text.Equals(savedValue))
                 {
                     // テキストボックスの内容が変わったときのみ
 
@@ -245,16 +245,16 @@ namespace torrelio
                         // literals; 6 digits means yyMMdd and 4 digits means MMdd. For example,
                         // "240305" becomes "20240305", and "0305" gets the current year in front
                         // of it.
-                        string t = this.Text.Trim();
-                        if (t.Length == 6)
+                        string trimmed = this.Text.Trim();
+                        if (trimmed.Length == 6)
                         {
                             // yyMMdd
-                            this.Text = "20" + t;
+                            this.Text = "20" + trimmed;
                         }
-                        else if (t.Length == 4)
+                        else if (trimmed.Length == 4)
                         {
                             // MMdd
-                            this.Text = DateTime.Now.ToString("yyyy") + t;
+                            this.Text = DateTime.Now.ToString("yyyy") + trimmed;
                         }
                     }
                     #endregion

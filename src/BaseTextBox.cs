@@ -562,7 +562,7 @@ namespace torrelio
                 this._enterKeyFlg = false;
                 forwardCheckFlg = false;
 
-                string loginValue = saveValue;
+                string savedValue = saveValue;
                 saveValue = null;
 
                 ControlUtil.lostFocusOperation(this);
@@ -607,15 +607,15 @@ namespace torrelio
                         // With date6mode, 6 digits gain the century "20" (e.g. 240401 becomes
                         // 20240401) and 4 digits gain the current year (e.g. 0401 becomes this
                         // year's April 1).
-                        string dttmp = this.Text.Trim();
+                        string trimmed = this.Text.Trim();
 
-                        if ( dttmp.Length == 6 )
+                        if ( trimmed.Length == 6 )
                         {
-                            this.Text = "20" + dttmp;
+                            this.Text = "20" + trimmed;
                         }
-                        else if ( dttmp.Length == 4 )
+                        else if ( trimmed.Length == 4 )
                         {
-                            this.Text = DateTime.Now.ToString("yyyy") + dttmp;
+                            this.Text = DateTime.Now.ToString("yyyy") + trimmed;
                         }
                     }
                 }
@@ -623,10 +623,10 @@ namespace torrelio
                 {
                     // ZEROPAD pads the parsed number to MaxLength, e.g. "42" with MaxLength 5
                     // becomes "00042"; text that does not parse is left as typed.
-                    double tmp = 0;
-                    if ( double.TryParse(this.Text, out tmp) )
+                    double num = 0;
+                    if ( double.TryParse(this.Text, out num) )
                     {
-                        this.Text = tmp.ToString().PadLeft(MaxLength, '0');
+                        this.Text = num.ToString().PadLeft(MaxLength, '0');
                     }
                 }
 
@@ -637,17 +637,17 @@ namespace torrelio
                     // DefaultValue is empty.
                     if ( "".Equals(this.Text) )
                     {
-                        string ddttmp = DefaultValue;
-                        if ( "".Equals(ddttmp) )
+                        string defaultVal = DefaultValue;
+                        if ( "".Equals(defaultVal) )
                         {
-                            ddttmp = DateTime.Now.ToString("yyyyMMdd");
+                            defaultVal = DateTime.Now.ToString("yyyyMMdd");
                         }
-                        this.Text = ddttmp;
+                        this.Text = defaultVal;
                     }
                 }
 
                 // テキストが入力から変更されている、または常時確定モード、または強制更新の時
-                if ( !this.Text.Equals(loginValue) || this.AlwaysValidateMode || forceChangeFlg )
+                if ( !this.Text.Equals(savedValue) || this.AlwaysValidateMode || forceChangeFlg )
                 {
                     // Change handling runs when the text differs from the value at entry, or when
                     // AlwaysValidateMode or the force flag is set; the force flag is one-shot.
