@@ -354,7 +354,7 @@ namespace torrelio
                         {
                             v = ht[map[0]].ToString();
                         }
-                        ControlUtil.setString((Control)bForm.getControl(map[1]), v);
+                        ControlUtil.setString(bForm.getControl(map[1]), v);
                     }
                 }
             }
