@@ -620,9 +620,9 @@ namespace torrelio {
 
 				// The lookup key is the upper-case machine name, a colon, and the lower-case form
 				// name, so placement can differ per workstation.
-				String chkStr1 = machine + ":" + keyInfo;
+				String monitorKey = machine + ":" + keyInfo;
 
-				Hashtable monitorInfo = CodeUtil.getObject(CodeUtil.id_monitor_cd, chkStr1);
+				Hashtable monitorInfo = CodeUtil.getObject(CodeUtil.id_monitor_cd, monitorKey);
 
 				if (monitorInfo != null) {
 					monitorLocation = monitorInfo[CodeUtil.id_monitor_config].ToString();
@@ -1796,8 +1796,8 @@ namespace torrelio {
 				if (cItem is BaseTextBox) {
 					enabledStatus = ((BaseTextBox)cItem).Enabled;
 				}else if (cItem is BaseGrid) {
-					BaseGrid cItem1 = (BaseGrid)cItem;
-					enabledStatus = cItem1.Enabled && !cItem1.ReadOnly;
+					BaseGrid grid = (BaseGrid)cItem;
+					enabledStatus = grid.Enabled && !grid.ReadOnly;
 				}
 				if (!enabledStatus || !cItem.Visible) continue;
 				cItem.Focus();
@@ -1819,8 +1819,8 @@ namespace torrelio {
 				if (cItem is BaseTextBox) {
 					enabledStatus = ((BaseTextBox)cItem).Enabled;
 				}else if (cItem is BaseGrid) {
-					BaseGrid cItem1 = (BaseGrid)cItem;
-					enabledStatus = cItem1.Enabled && !cItem1.ReadOnly;
+					BaseGrid grid = (BaseGrid)cItem;
+					enabledStatus = grid.Enabled && !grid.ReadOnly;
 				}
 				if (!enabledStatus || !cItem.Visible) continue;
 				cItem.Focus();
@@ -1855,12 +1855,12 @@ namespace torrelio {
 		/// 現在フォーカスしている項目にて検索要求を発生する
 		/// </summary>
 		public void searchObject() {
-			String objCtrl = lastObjectId;
+			String objectId = lastObjectId;
 			// Uses the last control that received focus, because pressing the search button may
 			// have moved focus away.
-			if (String.Empty.Equals(objCtrl)) return;
-			if (!this._all_controls.ContainsKey(objCtrl)) return;
-			Control ctrl = (Control)this._all_controls[objCtrl];
+			if (String.Empty.Equals(objectId)) return;
+			if (!this._all_controls.ContainsKey(objectId)) return;
+			Control ctrl = (Control)this._all_controls[objectId];
 
 			if (ctrl is BaseTextBox) {
 				BaseTextBox txt = (BaseTextBox)ctrl;
@@ -2058,11 +2058,11 @@ namespace torrelio {
                 // IndexOfValue finds the control's position in the entry order, and the walk goes
                 // back from there.
                 if (entryTabIndexList.ContainsValue(oCtrl)) {
-                    int sIndex = entryTabIndexList.IndexOfValue(oCtrl);
+                    int index = entryTabIndexList.IndexOfValue(oCtrl);
                     while (true) {
-                        if (sIndex - 1 < 0) break;
-                        sIndex--;
-                        Control prevCtrl = (Control)entryTabIndexList.GetByIndex(sIndex);
+                        if (index - 1 < 0) break;
+                        index--;
+                        Control prevCtrl = (Control)entryTabIndexList.GetByIndex(index);
                         if (prevCtrl is BaseTextBox) {
                             BaseTextBox prevText = (BaseTextBox)prevCtrl;
                             if (prevText.Enabled && !prevText.ReadOnly && prevText.Visible) {
@@ -2140,12 +2140,12 @@ namespace torrelio {
 			if (keyIdx < 0) return false;
 			// 参照先の入力必須項目を作り直ししながら項目を削除
 			String[] removeKeyIds = new String[needIds.Length - 1];
-			int mat = 0;
+			int count = 0;
 			for (int i = 0; i < needIds.Length; i++) {
 				// 項目が一致しない場合のみコピーする
 				if (!needIds[i].Equals(fieldId)) {
 					// Keeps order; every occurrence of fieldId is dropped.
-					removeKeyIds[mat++] = needIds[i];
+					removeKeyIds[count++] = needIds[i];
 				}
 			}
 			this.needIds = removeKeyIds;
