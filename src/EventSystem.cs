@@ -184,7 +184,7 @@ namespace torrelio{
 			string ret = string.Empty;
 		
 			string[] conds = condParam.Split(new char[] {':'});
-			bool wflg = true;
+			bool first = true;
 			foreach(string cond in conds){
 			
 				string[] tcond = cond.Split(new char[] {'<'});
@@ -192,12 +192,12 @@ namespace torrelio{
 				string col = tcond[0];
 				string ctrlId = tcond[1];
 
-				if(!wflg){
+				if(!first){
 					ret += " and ";
 				}
 				else{
 					ret += " where ";
-					wflg = false;
+					first = false;
 				}
 				string selv = getString(myForm,ctrlId);
 				selv = "'" + DbUtil.sqlString(selv) + "'";
@@ -215,7 +215,7 @@ namespace torrelio{
 			string[] selCols = colParam.Split(new char[] {':'});
 			ArrayList selColumns = new ArrayList();
 		
-			bool flg = true;
+			bool first = true;
 
 			string predWhere = getSqlWhere(myForm,condParam);
 			string sql = "select ";
@@ -227,11 +227,11 @@ namespace torrelio{
 				if(selColumns.Contains(tcol[0])){continue;}		//重複項目に対して何度も飛んでこないように。
 				selColumns.Add(tcol[0]);
 
-				if(!flg){
+				if(!first){
 					sql += ",";
 				}
 				else{
-					flg = false;
+					first = false;
 				}
 				sql += tcol[0];
 			}
