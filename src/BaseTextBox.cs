@@ -424,8 +424,8 @@ namespace torrelio
         /// <param name="e"></param>
         private void BaseTextBox_Enter(object sender, System.EventArgs e)
         {
-            // Checks the required-field rule on Enter rather than Validating; the file's own
-            // comment notes that Validating would break Tab navigation.
+            // Checks the required-field rule on Enter rather than Validating, since Validating
+            // would break Tab navigation (see the note below).
             if ( this.DesignMode )
             {
                 return;
