@@ -72,18 +72,18 @@ namespace torrelio
                 string str = data.ToString();
 
                 //最大バイト数の判定
-                int orgByete = BaseLogic.lenByte(this.Text);
-                int clipByete = BaseLogic.lenByte(str);
+                int orgByte = BaseLogic.lenByte(this.Text);
+                int clipByte = BaseLogic.lenByte(str);
                 int selByte = BaseLogic.lenByte(this.SelectedText);
                 // Room left once the selection is replaced, e.g. MaxLength 10, text 8 bytes with 2
                 // selected gives 10 - (8 - 2) = 4.
-                int ableByteSize = this.MaxLength - (orgByete - selByte);
+                int ableByteSize = this.MaxLength - (orgByte - selByte);
                 if (ableByteSize <= 0)
                 {
                     return;
                 }
 
-                if (ableByteSize >= clipByete)
+                if (ableByteSize >= clipByte)
                 {
                     this.SelectedText = str;
                     return;
