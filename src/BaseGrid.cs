@@ -1115,8 +1115,8 @@ namespace torrelio
             // 検索コントロール
             if (gridConf.ContainsKey("_searchs"))
             {
-                string[] sarchArray = ((string)gridConf["_searchs"]).Split(",".ToCharArray());
-                foreach (string searchId in sarchArray)
+                string[] searchArray = ((string)gridConf["_searchs"]).Split(",".ToCharArray());
+                foreach (string searchId in searchArray)
                 {
                     if (!gridConf.ContainsKey("search." + searchId))
                     {
@@ -3385,7 +3385,7 @@ namespace torrelio
         {
             return moveNextCell(nextOnly, false);
         }
-        private bool moveNextCell(bool nextOnly, bool fistNewLineMode)
+        private bool moveNextCell(bool nextOnly, bool firstNewLineMode)
         {
             int rowNo;
             int colNo;
@@ -3525,7 +3525,7 @@ namespace torrelio
                     if (focusOK)
                     {
                         bool fChk = false;
-                        if (! fistNewLineMode)
+                        if (! firstNewLineMode)
                         {
                             fChk = true;
                         }
