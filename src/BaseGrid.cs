@@ -2526,8 +2526,8 @@ namespace torrelio
                                     if (chkStr.IndexOf('.') >= 0 || chkStr.IndexOf(',') >= 0)
                                     {
                                         // 丸めても等値になる場合は、変更イベントを無効化
-                                        double wkdbg0 = 0;
-                                        bool bval = double.TryParse(chkStr, out wkdbg0);
+                                        double typedVal = 0;
+                                        bool typedIsNumber = double.TryParse(chkStr, out typedVal);
 
                                         // 通貨記号を除去
                                         chkStr = chkStr.Replace("$", "");
@@ -2561,7 +2561,7 @@ namespace torrelio
                                             // becomes 2.35 and -2.345 becomes -2.35. Math.Round's
                                             // default would round half to even.
                                             double dValR = Math.Round(dVal, dp, MidpointRounding.AwayFromZero);  // 小数桁数指定
-                                            if (bval && dValR == wkdbg0)
+                                            if (typedIsNumber && dValR == typedVal)
                                             {
                                                 // A value that already equals its rounded form, such
                                                 // as "1,234.5" under N1, is only reformatted.
@@ -3576,12 +3576,12 @@ namespace torrelio
             {
                 lineMsg = "[" + Title + "] ";
             }
-            int toNo = (1 + rowNo);
+            int dispRowNo = (1 + rowNo);
             string[] msgParams;
             if (_msgParams != null)
             {
                 msgParams = new string[1 + _msgParams.Length];
-                msgParams[0] = lineMsg + toNo.ToString();
+                msgParams[0] = lineMsg + dispRowNo.ToString();
                 for (int cnt = 0; cnt < _msgParams.Length; cnt++)
                 {
                     msgParams[1 + cnt] = _msgParams[cnt];
@@ -3589,7 +3589,7 @@ namespace torrelio
             }
             else
             {
-                msgParams = new string[] { lineMsg + toNo.ToString() };
+                msgParams = new string[] { lineMsg + dispRowNo.ToString() };
             }
             DialogResult dialogResult;
             dialogResult = MessageUtil.showMessage(msgId, msgParams);
@@ -3603,8 +3603,8 @@ namespace torrelio
         /// <returns></returns>
         private bool isEntry(DataGridViewRow rowInfo)
         {
-            const bool buzzMode = true;
-            return isEntry(rowInfo, buzzMode);
+            const bool blankInclude = true;
+            return isEntry(rowInfo, blankInclude);
         }
         private bool isEntry(DataGridViewRow rowInfo, bool blankInclude)
         {
@@ -4032,7 +4032,7 @@ namespace torrelio
         /// <returns></returns>
         private string getKeysValue(DataGridViewRow rowInfo, string[] getIds)
         {
-            string retChar = string.Empty;
+            string retStr = string.Empty;
             string sepStr = getKeySeparatorString();
 
             bool setComma = true;
@@ -4044,7 +4044,7 @@ namespace torrelio
                 BindColumn colInfo = (BindColumn)colMap[colId];
                 if (!setComma)
                 {
-                    retChar += sepStr;
+                    retStr += sepStr;
                 }
                 else
                 {
@@ -4053,10 +4053,10 @@ namespace torrelio
 
                 string fieldValue = getRowKeyValueOne(rowInfo, colId, colInfo);
 
-                retChar += fieldValue;
+                retStr += fieldValue;
             }
 
-            return retChar;
+            return retStr;
         }
 
         /// <summary>
