@@ -427,8 +427,7 @@ namespace torrelio
         public static bool checkNumberFormat(string fmtStr)
         {
             int dp = 0;
-            bool rtn = checkNumberFormatEx(fmtStr, out dp);
-            return rtn;
+            return checkNumberFormatEx(fmtStr, out dp);
         }
 
         /// <summary>
@@ -948,8 +947,7 @@ namespace torrelio
             // キー
             if (gridConf.ContainsKey("_keys"))
             {
-                string[] keyArray = ((string)gridConf["_keys"]).Split(",".ToCharArray());
-                keyIds = keyArray;
+                keyIds = ((string)gridConf["_keys"]).Split(",".ToCharArray());
             }
             else
             {
@@ -966,15 +964,13 @@ namespace torrelio
             // 条件
             if (gridConf.ContainsKey("_cond"))
             {
-                string[] condArray = ((string)gridConf["_cond"]).Split(",".ToCharArray());
-                condIds = condArray;
+                condIds = ((string)gridConf["_cond"]).Split(",".ToCharArray());
             }
 
             // 入力必須項目
             if (gridConf.ContainsKey("_needs"))
             {
-                string[] needArray = ((string)gridConf["_needs"]).Split(",".ToCharArray());
-                needIds = needArray;
+                needIds = ((string)gridConf["_needs"]).Split(",".ToCharArray());
             }
             else
             {
@@ -984,8 +980,7 @@ namespace torrelio
             // 入力チェック必須項目
             if (gridConf.ContainsKey("_entries"))
             {
-                string[] entryArray = ((string)gridConf["_entries"]).Split(",".ToCharArray());
-                entryIds = entryArray;
+                entryIds = ((string)gridConf["_entries"]).Split(",".ToCharArray());
             }
             else
             {
@@ -1616,9 +1611,7 @@ namespace torrelio
                     sqlStr += " order by " + orderTable;
                 }
 
-                ArrayList lRows = logic.selectDb(sqlStr);
-
-                return loadRecs(lRows);
+                return loadRecs(logic.selectDb(sqlStr));
             }
             catch
             {
@@ -1638,8 +1631,7 @@ namespace torrelio
         public bool loadScriptBind(BaseLogic logic)
         {
             Rows.Clear();
-            ArrayList lsRows = logic.selectFile(myForm.databaseProgramId(), "load_" + this.Name, "", myForm.getSessionLocalMap());
-            return loadRecs(lsRows);
+            return loadRecs(logic.selectFile(myForm.databaseProgramId(), "load_" + this.Name, "", myForm.getSessionLocalMap()));
         }
 
         /// <summary>
@@ -2403,15 +2395,12 @@ namespace torrelio
         /// <returns></returns>
         public bool checkNewRow(int rowNo)
         {
-            bool rtnVal = false;
             if (rowNo < 0)
             {
                 return false;
             }
             // New行は対象外
-            rtnVal = Rows[rowNo].IsNewRow;
-
-            return rtnVal;
+            return Rows[rowNo].IsNewRow;
         }
 
         /// <summary>
@@ -2521,7 +2510,7 @@ namespace torrelio
                             {
                                 if (!string.IsNullOrEmpty(strValue))
                                 {
-                                    string chkStr = strValue.ToString();
+                                    string chkStr = strValue;
                                     // .が含まれるか、,が含まれている場合のみ
                                     if (chkStr.IndexOf('.') >= 0 || chkStr.IndexOf(',') >= 0)
                                     {
@@ -3591,9 +3580,7 @@ namespace torrelio
             {
                 msgParams = new string[] { lineMsg + dispRowNo.ToString() };
             }
-            DialogResult dialogResult;
-            dialogResult = MessageUtil.showMessage(msgId, msgParams);
-            return dialogResult;
+            return MessageUtil.showMessage(msgId, msgParams);
         }
 
         /// <summary>
@@ -6049,11 +6036,9 @@ namespace torrelio
         /// <returns></returns>
         public bool isNumberCol(string colId)
         {
-            bool rtnVal = false;
             int dp = 0;
             bool commaFlg = false;
-            rtnVal = isNumberColEx(colId, out dp, out commaFlg);
-            return rtnVal;
+            return isNumberColEx(colId, out dp, out commaFlg);
         }
 
         /// <summary>
