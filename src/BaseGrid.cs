@@ -1011,11 +1011,11 @@ namespace torrelio
                         {
                             // Alignment variants collapse to plain "s" so that isStringType quotes
                             // them in SQL.
-                            colInfo.colType = "s";
+                            colInfo.colType = COLTYPE_STRING;
                         }
                         else if (COLTYPE_STRING_RIGHT.Equals(colInfo.colType))
                         {
-                            colInfo.colType = "s";
+                            colInfo.colType = COLTYPE_STRING;
                         }
                     }
 
