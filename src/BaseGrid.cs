@@ -427,8 +427,7 @@ namespace torrelio
         public static bool checkNumberFormat(string fmtStr)
         {
             int dp = 0;
-            bool rtn = checkNumberFormatEx(fmtStr, out dp);
-            return rtn;
+            return checkNumberFormatEx(fmtStr, out dp);
         }
 
         /// <summary>
@@ -948,8 +947,7 @@ namespace torrelio
             // キー
             if (gridConf.ContainsKey("_keys"))
             {
-                string[] keyArray = ((string)gridConf["_keys"]).Split(",".ToCharArray());
-                keyIds = keyArray;
+                keyIds = ((string)gridConf["_keys"]).Split(",".ToCharArray());
             }
             else
             {
@@ -966,15 +964,13 @@ namespace torrelio
             // 条件
             if (gridConf.ContainsKey("_cond"))
             {
-                string[] condArray = ((string)gridConf["_cond"]).Split(",".ToCharArray());
-                condIds = condArray;
+                condIds = ((string)gridConf["_cond"]).Split(",".ToCharArray());
             }
 
             // 入力必須項目
             if (gridConf.ContainsKey("_needs"))
             {
-                string[] needArray = ((string)gridConf["_needs"]).Split(",".ToCharArray());
-                needIds = needArray;
+                needIds = ((string)gridConf["_needs"]).Split(",".ToCharArray());
             }
             else
             {
@@ -984,8 +980,7 @@ namespace torrelio
             // 入力チェック必須項目
             if (gridConf.ContainsKey("_entries"))
             {
-                string[] entryArray = ((string)gridConf["_entries"]).Split(",".ToCharArray());
-                entryIds = entryArray;
+                entryIds = ((string)gridConf["_entries"]).Split(",".ToCharArray());
             }
             else
             {
@@ -1016,11 +1011,11 @@ namespace torrelio
                         {
                             // Alignment variants collapse to plain "s" so that isStringType quotes
                             // them in SQL.
-                            colInfo.colType = "s";
+                            colInfo.colType = COLTYPE_STRING;
                         }
                         else if (COLTYPE_STRING_RIGHT.Equals(colInfo.colType))
                         {
-                            colInfo.colType = "s";
+                            colInfo.colType = COLTYPE_STRING;
                         }
                     }
 
@@ -1115,8 +1110,8 @@ namespace torrelio
             // 検索コントロール
             if (gridConf.ContainsKey("_searchs"))
             {
-                string[] sarchArray = ((string)gridConf["_searchs"]).Split(",".ToCharArray());
-                foreach (string searchId in sarchArray)
+                string[] searchArray = ((string)gridConf["_searchs"]).Split(",".ToCharArray());
+                foreach (string searchId in searchArray)
                 {
                     if (!gridConf.ContainsKey("search." + searchId))
                     {
@@ -1616,9 +1611,7 @@ namespace torrelio
                     sqlStr += " order by " + orderTable;
                 }
 
-                ArrayList lRows = logic.selectDb(sqlStr);
-
-                return loadRecs(lRows);
+                return loadRecs(logic.selectDb(sqlStr));
             }
             catch
             {
@@ -1638,8 +1631,7 @@ namespace torrelio
         public bool loadScriptBind(BaseLogic logic)
         {
             Rows.Clear();
-            ArrayList lsRows = logic.selectFile(myForm.databaseProgramId(), "load_" + this.Name, "", myForm.getSessionLocalMap());
-            return loadRecs(lsRows);
+            return loadRecs(logic.selectFile(myForm.databaseProgramId(), "load_" + this.Name, "", myForm.getSessionLocalMap()));
         }
 
         /// <summary>
@@ -2403,15 +2395,12 @@ namespace torrelio
         /// <returns></returns>
         public bool checkNewRow(int rowNo)
         {
-            bool rtnVal = false;
             if (rowNo < 0)
             {
                 return false;
             }
             // New行は対象外
-            rtnVal = Rows[rowNo].IsNewRow;
-
-            return rtnVal;
+            return Rows[rowNo].IsNewRow;
         }
 
         /// <summary>
@@ -2521,13 +2510,13 @@ namespace torrelio
                             {
                                 if (!string.IsNullOrEmpty(strValue))
                                 {
-                                    string chkStr = strValue.ToString();
+                                    string chkStr = strValue;
                                     // .が含まれるか、,が含まれている場合のみ
                                     if (chkStr.IndexOf('.') >= 0 || chkStr.IndexOf(',') >= 0)
                                     {
                                         // 丸めても等値になる場合は、変更イベントを無効化
-                                        double wkdbg0 = 0;
-                                        bool bval = double.TryParse(chkStr, out wkdbg0);
+                                        double typedVal = 0;
+                                        bool typedIsNumber = double.TryParse(chkStr, out typedVal);
 
                                         // 通貨記号を除去
                                         chkStr = chkStr.Replace("$", "");
@@ -2561,7 +2550,7 @@ namespace torrelio
                                             // becomes 2.35 and -2.345 becomes -2.35. Math.Round's
                                             // default would round half to even.
                                             double dValR = Math.Round(dVal, dp, MidpointRounding.AwayFromZero);  // 小数桁数指定
-                                            if (bval && dValR == wkdbg0)
+                                            if (typedIsNumber && dValR == typedVal)
                                             {
                                                 // A value that already equals its rounded form, such
                                                 // as "1,234.5" under N1, is only reformatted.
@@ -3385,7 +3374,7 @@ namespace torrelio
         {
             return moveNextCell(nextOnly, false);
         }
-        private bool moveNextCell(bool nextOnly, bool fistNewLineMode)
+        private bool moveNextCell(bool nextOnly, bool firstNewLineMode)
         {
             int rowNo;
             int colNo;
@@ -3525,7 +3514,7 @@ namespace torrelio
                     if (focusOK)
                     {
                         bool fChk = false;
-                        if (! fistNewLineMode)
+                        if (! firstNewLineMode)
                         {
                             fChk = true;
                         }
@@ -3576,12 +3565,12 @@ namespace torrelio
             {
                 lineMsg = "[" + Title + "] ";
             }
-            int toNo = (1 + rowNo);
+            int dispRowNo = (1 + rowNo);
             string[] msgParams;
             if (_msgParams != null)
             {
                 msgParams = new string[1 + _msgParams.Length];
-                msgParams[0] = lineMsg + toNo.ToString();
+                msgParams[0] = lineMsg + dispRowNo.ToString();
                 for (int cnt = 0; cnt < _msgParams.Length; cnt++)
                 {
                     msgParams[1 + cnt] = _msgParams[cnt];
@@ -3589,11 +3578,9 @@ namespace torrelio
             }
             else
             {
-                msgParams = new string[] { lineMsg + toNo.ToString() };
+                msgParams = new string[] { lineMsg + dispRowNo.ToString() };
             }
-            DialogResult dialogResult;
-            dialogResult = MessageUtil.showMessage(msgId, msgParams);
-            return dialogResult;
+            return MessageUtil.showMessage(msgId, msgParams);
         }
 
         /// <summary>
@@ -3603,8 +3590,8 @@ namespace torrelio
         /// <returns></returns>
         private bool isEntry(DataGridViewRow rowInfo)
         {
-            const bool buzzMode = true;
-            return isEntry(rowInfo, buzzMode);
+            const bool blankInclude = true;
+            return isEntry(rowInfo, blankInclude);
         }
         private bool isEntry(DataGridViewRow rowInfo, bool blankInclude)
         {
@@ -4032,7 +4019,7 @@ namespace torrelio
         /// <returns></returns>
         private string getKeysValue(DataGridViewRow rowInfo, string[] getIds)
         {
-            string retChar = string.Empty;
+            string retStr = string.Empty;
             string sepStr = getKeySeparatorString();
 
             bool setComma = true;
@@ -4044,7 +4031,7 @@ namespace torrelio
                 BindColumn colInfo = (BindColumn)colMap[colId];
                 if (!setComma)
                 {
-                    retChar += sepStr;
+                    retStr += sepStr;
                 }
                 else
                 {
@@ -4053,10 +4040,10 @@ namespace torrelio
 
                 string fieldValue = getRowKeyValueOne(rowInfo, colId, colInfo);
 
-                retChar += fieldValue;
+                retStr += fieldValue;
             }
 
-            return retChar;
+            return retStr;
         }
 
         /// <summary>
@@ -6049,11 +6036,9 @@ namespace torrelio
         /// <returns></returns>
         public bool isNumberCol(string colId)
         {
-            bool rtnVal = false;
             int dp = 0;
             bool commaFlg = false;
-            rtnVal = isNumberColEx(colId, out dp, out commaFlg);
-            return rtnVal;
+            return isNumberColEx(colId, out dp, out commaFlg);
         }
 
         /// <summary>
