@@ -117,11 +117,11 @@ namespace torrelio{
 			bool allDeleted = true;
 			try{
 				DirectoryInfo diTargetDir = new DirectoryInfo(delPath);
-				DateTime updatetTime = DateTime.Now;
-				updatetTime = updatetTime.AddDays(-1 * iTerm);
+				DateTime updateTime = DateTime.Now;
+				updateTime = updateTime.AddDays(-1 * iTerm);
 
 				foreach(FileInfo file in diTargetDir.GetFiles()){
-					if(file.LastWriteTime.CompareTo(updatetTime) <= 0){
+					if(file.LastWriteTime.CompareTo(updateTime) <= 0){
 						//経過期間を過ぎていたら削除（削除できないファイルは残して次へ）
 						try{
 							file.Delete();
