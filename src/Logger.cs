@@ -24,14 +24,14 @@ namespace torrelio{
 		public static void outputLog(string strMsg){
 		
 			AppSettingsReader appReader = new AppSettingsReader();
-			string logData = GetConfigString(appReader,"logFile");
-			if(logData == ""){
+			string logFile = GetConfigString(appReader,"logFile");
+			if(logFile == ""){
 				return;
 			}
 		
 			Encoding sjisEcd = Encoding.GetEncoding("shift_jis");
 			lock(typeof(Logger)){
-				File.AppendAllText(logData,DateTime.Now.ToString() + "," + strMsg + "\n",sjisEcd);
+				File.AppendAllText(logFile,DateTime.Now.ToString() + "," + strMsg + "\n",sjisEcd);
 			}
 		}
 		
