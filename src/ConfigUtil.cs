@@ -171,11 +171,11 @@ namespace torrelio
 		private static SortedList getConfigList(Hashtable mapInfo , string mapId , string sectionId,bool allowNoFile)
 		{
 			SortedList sectionMap = null;
-			SortedList row = null;
+			SortedList fileMap = null;
 
 			if( mapInfo.ContainsKey(mapId))
 			{
-				row = (SortedList)mapInfo[mapId];
+				fileMap = (SortedList)mapInfo[mapId];
 			}
 			else
 			{
@@ -183,15 +183,15 @@ namespace torrelio
 				// with a separator.
 				string fileName = getAppConfig("configPath") + mapId + ".conf";
 
-				row = loadFile(fileName,allowNoFile);
+				fileMap = loadFile(fileName,allowNoFile);
 				// The parsed file is cached even when it is empty, so later changes to the file
 				// are not seen until clearAll.
-				mapInfo.Add(mapId,row);
+				mapInfo.Add(mapId,fileMap);
 			}
 
-			if( row.ContainsKey(sectionId))
+			if( fileMap.ContainsKey(sectionId))
 			{
-				sectionMap = (SortedList)row[sectionId];
+				sectionMap = (SortedList)fileMap[sectionId];
 			}
 
 			// Returns null when the section is absent.
