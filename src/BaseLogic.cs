@@ -556,6 +556,16 @@ namespace torrelio
             return rtn;
         }
 
+        // カンマ・ダブルクォーテーション・改行を含む場合はダブルクォーテーションでくくる
+        private static string quoteCsvField(string fieldText)
+        {
+            if (fieldText.IndexOfAny(new char[] { ',', '"', '\n' }) >= 0)
+            {
+                return "\"" + fieldText.Replace("\"", "\"\"") + "\"";
+            }
+            return fieldText;
+        }
+
         // グリッドデータ CSV出力
         protected void outputCsv(DataGridView grdList)
         {
@@ -605,11 +615,7 @@ namespace torrelio
                     {
                         fieldText = grdList.Columns[headerIndex].HeaderText;
                     }
-                    // カンマ・ダブルクォーテーション・改行を含む場合はダブルクォーテーションでくくる
-                    if (fieldText.IndexOfAny(new char[] { ',', '"', '\n' }) >= 0)
-                    {
-                        fieldText = "\"" + fieldText.Replace("\"", "\"\"") + "\"";
-                    }
+                    fieldText = quoteCsvField(fieldText);
                     if (headerIndex > 0)
                     {
                         rowString += ",";
@@ -629,11 +635,7 @@ namespace torrelio
                         {
                             fieldText = dr.Cells[colIndex].Value.ToString();
                         }
-                        // カンマ・ダブルクォーテーション・改行を含む場合はダブルクォーテーションでくくる
-                        if (fieldText.IndexOfAny(new char[] { ',', '"', '\n' }) >= 0)
-                        {
-                            fieldText = "\"" + fieldText.Replace("\"", "\"\"") + "\"";
-                        }
+                        fieldText = quoteCsvField(fieldText);
                         if (colIndex > 0)
                         {
                             rowString += ",";
